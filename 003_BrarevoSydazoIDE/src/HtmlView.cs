@@ -238,10 +238,10 @@ namespace Brarevo.SydazoIDE
 
 		private void axWebBrowser1_TitleChange(object sender, AxSHDocVw.DWebBrowserEvents2_TitleChangeEvent e)
 		{
-			// The document is read through late binding: the type from this CLSID lets
-			// InvokeMember fetch its title property without a typed interface.
-			Type t = Type.GetTypeFromCLSID( new Guid("{3050F4E7-98B5-11CF-BB82-00AA00BDCE0B}") );
+			// The document is read through late binding: the type of the document object itself
+			// lets InvokeMember fetch its title property without a typed interface.
 			object o = axWebBrowser1.Document;
+			Type t = o.GetType();
 			myTitle = t.InvokeMember( "title", BindingFlags.GetProperty ,null,o,null ).ToString();
 
 			if( TitleChanged != null )

@@ -1119,7 +1119,8 @@ namespace Brarevo.SydazoIDE
                 //OKボタンが押されたとき
                 if (jump.ShowDialog(this) == DialogResult.OK)
                 {
-                    int n = Convert.ToInt32(jump.NumberString);
+                    // The box gives a 1-based line and the command takes a 0-based one.
+                    int n = Convert.ToInt32(jump.NumberString) - 1;
                     this.myShowSourceWithCaretCommand(txt.FileName, n);
                     txt.Focus();
                 }
@@ -1648,10 +1649,11 @@ namespace Brarevo.SydazoIDE
             txtView.ContextMenu = this.mySrcContextMenu;//コンテキストメニューを割り当てて
             txtView.LinkClicked += new LinkClickedEventHandler(this.txtView_LinkClicked);//リンクをクリックされたとき
             txtView.FileName = filename;//最終的なファイル名
-            txtView.Arrow = this.myArrowBitmap;//矢印のビットマップ
-            txtView.BreakpointValid = this.myBreakValidBitmap;//有効なブレークポイントのビットマップ
-            txtView.BreakpointEnabled = this.myBreakEnabledBitmap;
-            txtView.BreakpointDisabled = this.myBreakDisabledBitmap;
+            // TextView disposes its bitmaps when its tab closes, so each view gets its own copies.
+            txtView.Arrow = new Bitmap(this.myArrowBitmap);//矢印のビットマップ
+            txtView.BreakpointValid = new Bitmap(this.myBreakValidBitmap);//有効なブレークポイントのビットマップ
+            txtView.BreakpointEnabled = new Bitmap(this.myBreakEnabledBitmap);
+            txtView.BreakpointDisabled = new Bitmap(this.myBreakDisabledBitmap);
             //ハイライトの設定
             HighlightDesign d = new HighlightDesign(txtView.ForeColor, txtView.BackColor, FontStyle.Regular);
             HighlightDesign b = new HighlightDesign(Color.Blue, txtView.BackColor, FontStyle.Bold);
@@ -2166,11 +2168,11 @@ namespace Brarevo.SydazoIDE
                 TextView txt = this.myGetActiveTabTextView();
                 RichTextBoxFinds option = RichTextBoxFinds.None;
                 int searchStart = 0;
-                // With a selection, the search starts after the previous match, so pressing Enter
-                // again finds the next one.
+                // With a selection, the search starts at the caret, which stands at the end of the
+                // previous match, so pressing Enter again finds the next one.
                 if (txt.SelectionLength > 0)
                 {
-                    searchStart = txt.GetCaretOffset() + s.Length;
+                    searchStart = txt.GetCaretOffset();
                 }
                 int i = txt.Find(s, searchStart, option);
                 if (this.balloon.Visible)
