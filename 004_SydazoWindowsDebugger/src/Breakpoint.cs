@@ -92,6 +92,19 @@ namespace Sydazo.Windows.Debugger
             return IsValid(filename,line,col,enabled);
         }
         /// <summary>
+        /// ToStringが書いた文字列からBreakpointのインスタンスを初期化します。
+        /// </summary>
+        /// <param name="s">ブレークポイントの文字列表現</param>
+        public Breakpoint(string s)
+        {
+            Match m=myMatch(s);
+            if(!m.Success)
+                throw new ArgumentException("ブレークポイントの文字列表現ではありません");
+            myFileName=m.Result("${filename}");
+            myPosition=new LogicalPosition(int.Parse(m.Result("${linenumber}"))-1,int.Parse(m.Result("${column}")));
+            myEnabled=bool.Parse(m.Result("${enabled}"));
+        }
+        /// <summary>
         /// Breakpointのインスタンスを初期化します。
         /// </summary>
         /// <param name="filename">ブレークポイントのファイル名</param>

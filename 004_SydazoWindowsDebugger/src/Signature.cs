@@ -174,9 +174,9 @@ namespace Sydazo.Windows.Debugger
                     // the name it writes must fit in that capacity.
                     StringBuilder sbToken = new StringBuilder(128);
                     SigGetNameFromToken(this.myDebuggerModule,reToken,sbToken);
-                    // Class names go into myString, not myType, so for a class the type part stays
-                    // null and the whole text comes from the suffix.
-                    this.myAddString(sbToken.ToString());
+                    // Class names go into myType like the primitive names, so array suffixes
+                    // follow them ("Foo[]").
+                    this.myAddType(sbToken.ToString());
                     break;
                 case Sydazo.Windows.Debugger.ElementType.ELEMENT_TYPE_OBJECT:
                     this.myAddType("object");
