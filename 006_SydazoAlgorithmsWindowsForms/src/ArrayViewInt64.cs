@@ -23,6 +23,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			// PictureBoxのPaintイベントが発生した時に実行するイベントハンドラを追加します
 			myPictureBox.Paint += new PaintEventHandler(this.myPictureBox_Paint);
+			myPictureBox.SizeChanged += new EventHandler(this.pictureBox1_SizeChanged);
 		}
 
 		/// <summary> 

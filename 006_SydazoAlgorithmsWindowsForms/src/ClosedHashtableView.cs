@@ -135,14 +135,14 @@ namespace Sydazo.Algorithms.Windows.Forms {
 					RectangleF rect = new Rectangle(loc2, size);
 					ary.Add(rect);
 
-					// Cells that are neither Deleted nor Valid are drawn as empty boxes.
+					// Cells that are neither Deleted nor Occupied are drawn as empty boxes.
 					switch (cArray[i*columnCapasity+j].CellState) {
 						case ClosedHashtable.CellState.Deleted:
 							loc2.Offset(5, 5);
 							g.DrawString("削除済み", deletedFont, Brushes.Red, loc2);
 							break;
-						case ClosedHashtable.CellState.Valid:
-							// A valid cell shows its key and hash value separated by "/".
+						case ClosedHashtable.CellState.Occupied:
+							// An occupied cell shows its key and hash value separated by "/".
 							String strValue2 = cArray[i*columnCapasity+j].Word + "/" + cArray[i*columnCapasity+j].HashValue.ToString();
 							loc2.Offset(2, 2);
 							g.DrawString(strValue2, columnFont, Brushes.Black, loc2);
