@@ -33,6 +33,68 @@ namespace Editor
     private bool myIsCaretShouldDisplay=false;
     private Point myVirtualTop=new Point(0);
 
+		/// <summary>
+		/// Creates the document, caret and selections, attaches the handlers and fills the key
+		/// table. Typing inserts from the start.
+		/// </summary>
+		public TextArea()
+		{
+			InitializeComponent();
+			myDocument=new Document(this);
+			myCaret=new Caret(this);
+			myCaret.CaretMode=CaretMode.InsertMode;
+			mySelection=new Selection(myDocument);
+			myLastSelection=new Selection(myDocument);
+			myStringFormat=(StringFormat)StringFormat.GenericTypographic.Clone();
+			myStringFormat.FormatFlags|=StringFormatFlags.MeasureTrailingSpaces;
+			myTabWidth=4;
+			myLineHeight=myGetLineHeight();
+			myImm=new Imm(this);
+			myTimer=new System.Timers.Timer();
+			myTimer.SynchronizingObject=this;
+			myTimer.Elapsed+=new System.Timers.ElapsedEventHandler(myTimer_Elapsed);
+
+			myDocument.DocumentChanged+=new DocumentEventHandler(myDocument_DocumentChanged);
+			myCaret.PositionChanged+=new EventHandler(myCaret_PositionChanged);
+			this.GotFocus+=new EventHandler(TextArea_GotFocus);
+			this.LostFocus+=new EventHandler(TextArea_LostFocus);
+			this.MouseDown+=new MouseEventHandler(TextArea_MouseDown);
+			this.MouseMove+=new MouseEventHandler(TextArea_MouseMove);
+			this.MouseLeave+=new EventHandler(TextArea_MouseLeave);
+			this.MouseUp+=new MouseEventHandler(TextArea_MouseUp);
+			myMouseSelectionStart=LogicalPosition.MakeInvalid();
+
+			myActionKeyTable=new Hashtable();
+			myRedoBreakActionKeyList=new ArrayList();
+			mySelectionKeepActionKeyList=new ArrayList();
+			CaretMove[] moves={
+				new CaretLeft(Keys.Left),new CaretRight(Keys.Right),
+				new CaretVertical(-1,false,Keys.Up),new CaretVertical(1,false,Keys.Down),
+				new CaretLineHome(Keys.Home),new CaretLineEnd(Keys.End),
+				new CaretDocumentHome(Keys.Control|Keys.Home),new CaretDocumentEnd(Keys.Control|Keys.End),
+				new CaretVertical(-1,true,Keys.PageUp),new CaretVertical(1,true,Keys.PageDown)};
+			foreach(CaretMove move in moves){
+				myAddAction(move);
+				Keys shifted=Keys.Shift|move.Keys[0];
+				myAddAction(new SelectionExtend(move,shifted));
+				mySelectionKeepActionKeyList.Add(shifted);
+			}
+			IEditAction[] removes={new Backspace(Keys.Back),new Delete(Keys.Delete)};
+			foreach(IEditAction remove in removes){
+				myAddAction(remove);
+				myRedoBreakActionKeyList.Add(remove.Keys[0]);
+				mySelectionKeepActionKeyList.Add(remove.Keys[0]);
+			}
+			myAddAction(new ToggleCaretMode(Keys.Insert));
+		}
+
+		private void myAddAction(IEditAction action)
+		{
+			foreach(Keys key in action.Keys){
+				myActionKeyTable[key]=action;
+			}
+		}
+
     protected override void Dispose (bool disposing) {
 			if( disposing ) {
 				if(components != null) {
