@@ -21,7 +21,9 @@ namespace SydazoIDE.Tests
 		/// <summary>Compiles the sample as the IDE does, with a portable pdb and Algorithms.dll beside it.</summary>
 		private static string myBuild()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "dbg-" + Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(Path.GetTempPath(), "sydazo-debugger-tests");
+			if(Directory.Exists(dir))
+				Directory.Delete(dir, true);
 			Directory.CreateDirectory(dir);
 			string algorithms = typeof(Sydazo.Algorithms.LinkedList).Assembly.Location;
 			File.Copy(algorithms, Path.Combine(dir, "Algorithms.dll"));
