@@ -2307,10 +2307,14 @@ namespace Brarevo.SydazoIDE
             // New names were added after the old ones, so removing the first prevLength items
             // leaves only the new list. For example, with 2 old names and 3 new ones, two removals
             // at index 0 leave the 3 new names.
+            // Mono raises SelectedIndexChanged when the selected item is removed (Windows does not),
+            // and its handler would empty the list midway, so it is detached while the old names go.
+            vc.ComboBox.SelectedIndexChanged -= new System.EventHandler(this.visComboBox_SelectedIndexChanged);
             for (int i = 0; i < prevLength; i++)
             {
                 vc.ComboBox.Items.RemoveAt(0);
             }
+            vc.ComboBox.SelectedIndexChanged += new System.EventHandler(this.visComboBox_SelectedIndexChanged);
             if (vc.ComboBox.Items.Count != 0)
             {
                 // The previous choice is kept if a variable of that name still exists. Otherwise
