@@ -104,6 +104,8 @@ namespace Editor {
 				{
 					components.Dispose();
 				}
+				if(myBPM != null)
+					myBPM.Changed -= new EventHandler(myBPM_Changed);
 				myArrowBitmap.Dispose();
 				myArrowBitmap = null;
 				myBreakDisabledBitmap.Dispose();

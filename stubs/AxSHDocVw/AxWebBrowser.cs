@@ -92,6 +92,7 @@ namespace AxSHDocVw
 		private Stack<string> myBack = new Stack<string>();
 		private Stack<string> myForward = new Stack<string>();
 		private bool myRegisterAsDropTarget = true;
+		private bool myTitlePending;
 		private AxHost.State myOcxState;
 
 		public event DWebBrowserEvents2_CommandStateChangeEventHandler CommandStateChange;
@@ -218,6 +219,30 @@ namespace AxSHDocVw
 				CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(1, myForward.Count > 0));
 				CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(2, myBack.Count > 0));
 			}
+			// As with the real control, the title comes later from the message loop, so a page
+			// navigated to while its owner is being built still reports its title.
+			if (IsHandleCreated)
+			{
+				BeginInvoke(new MethodInvoker(myRaiseTitleChange));
+			}
+			else
+			{
+				myTitlePending = true;
+			}
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			if (myTitlePending)
+			{
+				myTitlePending = false;
+				BeginInvoke(new MethodInvoker(myRaiseTitleChange));
+			}
+		}
+
+		private void myRaiseTitleChange()
+		{
 			if (TitleChange != null)
 			{
 				TitleChange(this, new DWebBrowserEvents2_TitleChangeEvent());

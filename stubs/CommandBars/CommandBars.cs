@@ -100,7 +100,7 @@ namespace Sydazo.Algorithms.Windows
 
 		public CommandBar(CommandBarStyle style)
 		{
-			myStrip = style == CommandBarStyle.Menu ? new MenuStrip() : new ToolStrip();
+			myStrip = style == CommandBarStyle.Menu ? (ToolStrip)new AltMenuStrip() : new AltToolStrip();
 			myStrip.Dock = DockStyle.Top;
 			myStrip.SizeChanged += new EventHandler(myStrip_SizeChanged);
 			Controls.Add(myStrip);
@@ -573,6 +573,24 @@ namespace Sydazo.Algorithms.Windows
 		public CommandBarItemCollection Items
 		{
 			get { return myItems; }
+		}
+	}
+
+	/// <summary>A menu bar that takes its mnemonics with Alt only, as on Windows (Mono's takes plain keys).</summary>
+	internal class AltMenuStrip : MenuStrip
+	{
+		protected override bool ProcessMnemonic(char charCode)
+		{
+			return (Control.ModifierKeys & Keys.Alt) == Keys.Alt && base.ProcessMnemonic(charCode);
+		}
+	}
+
+	/// <summary>A tool bar that takes its mnemonics with Alt only, as on Windows (Mono's takes plain keys).</summary>
+	internal class AltToolStrip : ToolStrip
+	{
+		protected override bool ProcessMnemonic(char charCode)
+		{
+			return (Control.ModifierKeys & Keys.Alt) == Keys.Alt && base.ProcessMnemonic(charCode);
 		}
 	}
 }
