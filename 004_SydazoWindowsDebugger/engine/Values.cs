@@ -217,7 +217,7 @@ namespace Cordbg
 			else if(kind == 1)
 			{
 				foreach(LocalVariable local in frame.Method.GetLocals())
-					if(!string.IsNullOrEmpty(local.Name))
+					if(!string.IsNullOrEmpty(local.Name) && !local.IsArg)
 						vars.Add(Tuple.Create(local.Name, local.Type, (Func<Value>)(() => frame.GetValue(local))));
 			}
 			else

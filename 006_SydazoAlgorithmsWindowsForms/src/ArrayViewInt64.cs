@@ -184,7 +184,8 @@ namespace Sydazo.Algorithms.Windows.Forms {
 				float intensity = 0.0f;
 				// The intensity is the value's fraction of the maximum. With max 200 and val 50
 				// this gives 0.25, a colour of (63, 0, 191), and a bar top at 75% of the height.
-				intensity = (float)(val) / (float)maxValue;
+				// A value of 0 or less, or a maximum of 0 or less (a fresh int[5]), gives 0.
+				intensity = maxValue > 0 ? Math.Max(0f, (float)(val) / (float)maxValue) : 0f;
 				Color color = Color.FromArgb( (int)(intensity*255), 0, (int)(255f-intensity*255) );
 
 				// Despite the name, x is the vertical top of the bar. The rectangle extends past
