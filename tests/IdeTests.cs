@@ -1,38 +1,142 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
+using AxSHDocVw;
 using Brarevo.SydazoIDE;
+using Editor;
+using Sydazo.Algorithms.Windows;
 using Xunit;
 
 namespace SydazoIDE.Tests
 {
-	public class IdeTests
+	/// <summary>
+	/// Settings, and the file, edit, find, jump, tab, compile and help jobs through MainForm made as Main makes it:
+	/// its handlers are called where a user's click reaches them; a modal dialog is answered from a timer.
+	/// In one collection with the other MainForm tests: a closing form writes the one settings file, put back here.
+	/// </summary>
+	[Collection("cordbg")]
+	public class IdeTests : IDisposable
 	{
-		private static string myTempDir()
+		private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+		private static readonly Encoding Sjis = Encoding.GetEncoding(932);
+		private readonly string myDir = Path.Combine(Path.GetTempPath(), "ide-" + Guid.NewGuid().ToString("N"));
+		private readonly string myConfigFile = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "SydazoConfig.xml");
+		private readonly byte[] myConfigBefore;
+		private MainForm myForm;
+
+		public IdeTests()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "ide-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(dir, "bin"));
-			return dir;
+			Directory.CreateDirectory(myDir);
+			myConfigBefore = File.Exists(myConfigFile) ? File.ReadAllBytes(myConfigFile) : null;
+		}
+		public void Dispose()
+		{
+			if(myForm != null)
+			{
+				myForm.Close();
+				myForm.Dispose();
+				if(myConfigBefore != null)
+					File.WriteAllBytes(myConfigFile, myConfigBefore);
+				else
+					File.Delete(myConfigFile);
+			}
+			Directory.Delete(myDir, true);
 		}
 
-		private static CompilerResults myCompile(string dir, string name, string source, int level)
+		/// <summary>The main window as Main makes it, shown so that its Load reads the settings.</summary>
+		private void myStart()
 		{
-			string cs = Path.Combine(dir, name + ".cs");
-			File.WriteAllText(cs, source);
-			CompilerParameters p = new CompilerParameters();
-			p.WarningLevel = level;
-			p.OutputAssembly = Path.Combine(dir, "bin", name + ".exe");
-			p.ReferencedAssemblies.Add(Path.Combine(Path.GetDirectoryName(typeof(Sydazo.Algorithms.LinkedList).Assembly.Location), "Algorithms"));
-			return new CompileManager().Compile(cs, p).CompilerResults;
+			myForm = new MainForm();
+			myForm.Show();
+			Application.DoEvents();
+		}
+		private T myField<T>(string name, object owner = null)
+		{
+			owner = owner ?? myForm;
+			return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+		}
+		private object myCall(string name, params object[] args)
+		{
+			MethodInfo m = typeof(MainForm).GetMethods(Private).Single(x => x.Name == name && x.GetParameters().Length == args.Length);
+			object r = m.Invoke(myForm, args);
+			Application.DoEvents();
+			return r;
+		}
+		private void myClick(string handler, object sender = null)
+		{
+			myCall(handler, sender, EventArgs.Empty);
+		}
+		/// <summary>Clicks, and answers the modal dialog the handler shows from a timer as a user would: fills it in, presses OK.</summary>
+		private void myClick(string handler, Action<Form> fill)
+		{
+			Exception failed = null;
+			using(Timer timer = new Timer())
+			{
+				timer.Interval = 10;
+				timer.Tick += (s, e) =>
+				{
+					Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+					if(dialog != null)
+					{
+						timer.Stop();
+						try
+						{
+							fill(dialog);
+							((Button)dialog.AcceptButton).PerformClick();
+						}
+						catch(Exception x)
+						{
+							failed = x;
+							dialog.Close();
+						}
+					}
+				};
+				timer.Start();
+				myClick(handler);
+			}
+			Assert.Null(failed);
+		}
+		/// <summary>Types a path into a file dialog's name box.</summary>
+		private static Action<Form> myFileName(string path)
+		{
+			return dialog => dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+		}
+		private string myWrite(string name, string text)
+		{
+			string file = Path.Combine(myDir, name);
+			File.WriteAllBytes(file, Sjis.GetBytes(text));
+			return file;
+		}
+		/// <summary>Starts the window when needed and opens a new file of this text as Open does.</summary>
+		private TextView myOpen(string name, string text)
+		{
+			if(myForm == null)
+				myStart();
+			myCall("myShowSourceCommand", myWrite(name, text));
+			return myView();
+		}
+		private TextView myView()
+		{
+			return (TextView)myCall("myGetActiveTabTextView");
+		}
+		private TabControl myTabs()
+		{
+			return myField<TabControl>("tabControl2");
+		}
+		private static void myType(TextView v, string s)
+		{
+			foreach(char c in s)
+				typeof(TextArea).GetMethod("OnKeyPress", Private).Invoke(v.TextArea, new object[] { new KeyPressEventArgs(c) });
 		}
 
 		[Fact]
 		public void SettingsSurviveSaveAndLoad()
 		{
-			string file = Path.Combine(myTempDir(), "SydazoConfig.xml");
+			string file = Path.Combine(myDir, "SydazoConfig.xml");
 			ConfigManager c = new ConfigManager();
 			c.RecentFiles.Add("/a/One.cs");
 			c.RecentFiles.Add("/a/Two.cs");
@@ -54,27 +158,145 @@ namespace SydazoIDE.Tests
 		}
 
 		[Fact]
-		public void CompileListsAnErrorWithItsLineAndWritesNoExe()
+		public void NewThenSaveAsWritesTheTemplateInCodePage932AndTheChangedMarkComesWithAnEditAndGoesWithSave()
 		{
-			string dir = myTempDir();
-			CompilerResults r = myCompile(dir, "Bad", "class A\n{\n\tstatic void Main() { int x = 1 }\n}\n", 4);
-			CompilerError e = r.Errors.Cast<CompilerError>().Single(x => !x.IsWarning);
-			Assert.Equal(3, e.Line);
-			Assert.Equal(Path.Combine(dir, "Bad.cs"), e.FileName);
-			Assert.False(File.Exists(Path.Combine(dir, "bin", "Bad.exe")));
+			myStart();
+			myClick("menuNew_Click");
+			TabPage tab = myTabs().SelectedTab;
+			string template = new StreamReader(typeof(MainForm).Assembly.GetManifestResourceStream("Brarevo.SydazoIDE.text.NewFileTemplate.txt"), Sjis).ReadToEnd();
+			Assert.Equal(template, myView().Text);
+			string file = Path.Combine(myDir, "New.cs");
+			myClick("menuSaveAs_Click", myFileName(file));
+			Assert.Equal("New.cs", tab.Text);
+			Assert.Equal(Sjis.GetBytes(template), File.ReadAllBytes(file));
+
+			myType(myView(), "/*日本語*/");
+			Assert.Equal("New.cs*", tab.Text);
+			myClick("menuSave_Click");
+			Assert.Equal("New.cs", tab.Text);
+			Assert.Equal(Sjis.GetBytes("/*日本語*/" + template), File.ReadAllBytes(file));
 		}
 
 		[Fact]
-		public void CleanFileCompilesWithPdbBesideItAndLevelZeroHidesWarnings()
+		public void OpenShowsTheFileInATabAndPutsItInTheRecentFiles()
 		{
-			string dir = myTempDir();
-			string src = "using Sydazo.Algorithms;\nclass A\n{\n\tstatic void Main() { int x; new LinkedList().Insert(\"a\"); }\n}\n";
-			CompilerResults r = myCompile(dir, "Good", src, 4);
-			Assert.False(r.Errors.HasErrors);
-			Assert.Equal(4, r.Errors.Cast<CompilerError>().Single().Line);
-			Assert.True(File.Exists(Path.Combine(dir, "bin", "Good.exe")));
-			Assert.True(File.Exists(Path.Combine(dir, "bin", "Good.pdb")));
-			Assert.False(myCompile(dir, "Quiet", src, 0).Errors.HasWarnings);
+			string file = myWrite("Open.cs", "class 開く {}");
+			myStart();
+			myClick("menuOpen_Click", myFileName(file));
+			Assert.Equal("Open.cs", myTabs().SelectedTab.Text);
+			Assert.Equal("class 開く {}", myView().Text);
+			Assert.Equal(file, myField<ConfigManager>("myConfig").RecentFiles.Cast<string>().Last());
+			Assert.Equal(file, myField<CommandBarMenu>("myRecentMenu").Items[0].Text);
+		}
+
+		[Fact]
+		public void CompileListsAnErrorWithItsLineAndACleanFileGetsTheReportAndAlgorithmsBesideItsExe()
+		{
+			Func<string[]> tasks = () => myField<ListView>("listView1", myField<TaskListView>("taskListView1")).Items.Cast<ListViewItem>()
+				.Select(i => ((Task)i.Tag).TastType + " " + i.SubItems[1].Text).ToArray();
+			Action<int> level = i => myClick("warningLevelItem_Click", myField<CommandBarItemCollection>("myCompileLevelItems")[i]);
+			myOpen("Bad.cs", "class A\r\n{\r\n\tstatic void Main() { System.Console.WriteLine() }\r\n}\r\n");
+			level(4);
+			myClick("menuCompile_Click");
+			Assert.Equal(new[] { "Error 3" }, tasks());
+			Assert.False(File.Exists(Path.Combine(myDir, "bin", "Bad.exe")));
+
+			myOpen("Good.cs", "using Sydazo.Algorithms;\r\nclass A\r\n{\r\n\tstatic void Main() { int x; new LinkedList().Insert(\"a\"); }\r\n}\r\n");
+			myClick("menuCompile_Click");
+			Assert.Equal(new[] { "Warning 4" }, tasks());
+			level(0);
+			myClick("menuCompile_Click");
+			Assert.Equal(new[] { "Report " }, tasks());
+			Assert.Equal("警告やエラーはありませんでした。", myField<ListView>("listView1", myField<TaskListView>("taskListView1")).Items[0].SubItems[2].Text);
+			foreach(string name in new[] { "Good.exe", "Good.pdb", "Algorithms.dll" })
+				Assert.True(File.Exists(Path.Combine(myDir, "bin", name)), name);
+		}
+
+		[Fact]
+		public void JumpPutsTheCaretOnTheTypedLine()
+		{
+			TextView v = myOpen("Jump.cs", string.Join("\r\n", Enumerable.Range(1, 9).Select(i => "line" + i)));
+			myClick("menuJump_Click", dialog => ((JumpToBox)dialog).DefaultLine = 5);
+			Assert.Equal(4, v.GetCaretLine());
+		}
+
+		[Fact]
+		public void FindAgainFindsTheAdjacentMatchAndAMissingWordShowsTheBalloon()
+		{
+			TextView v = myOpen("Find.cs", "abab\r\n");
+			ComboBox box = myField<ComboBox>("myFindComboBox");
+			NotFoundWindow balloon = myField<NotFoundWindow>("balloon");
+			box.Text = "ab";
+			myCall("findComboBox_KeyPress", box, new KeyPressEventArgs('\r'));
+			Assert.Equal(0, v.SelectionStart);
+			myCall("findComboBox_KeyPress", box, new KeyPressEventArgs('\r'));
+			Assert.Equal(2, v.SelectionStart);
+			Assert.False(balloon.Visible);
+			box.Text = "zz";
+			myCall("findComboBox_KeyPress", box, new KeyPressEventArgs('\r'));
+			Assert.True(balloon.Visible);
+		}
+
+		[Fact]
+		public void EditMenuUndoesRedoesCutsAndPastes()
+		{
+			TextView v = myOpen("Edit.cs", "hello"); // one line: Open scrolls to the first line
+			TabPage tab = myTabs().SelectedTab;
+			myType(v, "x");
+			Assert.Equal("Edit.cs*", tab.Text);
+			myClick("menuUndo_Click");
+			Assert.Equal("hello", v.Text);
+			Assert.Equal("Edit.cs", tab.Text);
+			myClick("menuRedo_Click");
+			Assert.Equal("xhello", v.Text);
+			Assert.Equal(1, v.GetCaretOffset());
+			myClick("menuSelectAll_Click");
+			myClick("menuCut_Click");
+			Assert.Equal("", v.Text);
+			myClick("menuPaste_Click");
+			myClick("menuPaste_Click");
+			Assert.Equal("xhelloxhello", v.Text);
+		}
+
+		[Fact]
+		public void CloseTabClosesTextTabsOnlyAndCloseAllLeavesTheTwoHtmlTabs()
+		{
+			TextView a = myOpen("A.cs", "class A {}");
+			myOpen("B.cs", "class B {}");
+			myClick("menuNew_Click");
+			TabControl tabs = myTabs();
+			myClick("menuTabClose_Click");
+			Assert.Equal(new[] { "A.cs", "B.cs" }, tabs.TabPages.Cast<TabPage>().Skip(2).Select(p => p.Text));
+			myClick("menuTabClose_Click");
+			// A's icon margin still draws its arrow after B's view was disposed with its tab
+			a.CurrentMarkLineNumber = 0;
+			using(Bitmap b = new Bitmap(40, 40))
+			using(Graphics g = Graphics.FromImage(b))
+				typeof(TextView).GetMethod("myPanelIcon_Paint", Private).Invoke(a, new object[] { null, new PaintEventArgs(g, new Rectangle(0, 0, 40, 40)) });
+			tabs.SelectedIndex = 0;
+			myClick("menuTabClose_Click");
+			Assert.Equal(3, tabs.TabCount);
+			myOpen("B.cs", "class B {}");
+			Assert.Equal(4, tabs.TabCount);
+			myClick("menuTabAllClose_Click");
+			Assert.Equal(2, tabs.TabCount);
+		}
+
+		[Fact]
+		public void HelpLinkToACsFileOpensItInTheEditor()
+		{
+			myStart();
+			HtmlView help = myField<HtmlView>("htmlView1");
+			// the page MainForm starts on; its backslash path needs MONO_IOMAP, which the test host has not
+			string helpDir = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "help");
+			help.FileName = Path.Combine(helpDir, "index.html");
+			Application.DoEvents();
+			LinkLabel block = myField<AxWebBrowser>("axWebBrowser1", help).Controls[0].Controls.OfType<LinkLabel>().Single(l => l.Text.Contains("Hello.cs"));
+			typeof(LinkLabel).GetMethod("OnLinkClicked", Private).Invoke(block, new object[] { new LinkLabelLinkClickedEventArgs(block.Links[0]) });
+			Application.DoEvents();
+			Assert.Equal("Hello.cs", myTabs().SelectedTab.Text);
+			Assert.Equal(Path.Combine(helpDir, "Hello.cs"), myView().FileName);
+			Assert.Equal(File.ReadAllText(Path.Combine(helpDir, "Hello.cs"), Sjis), myView().Text);
 		}
 	}
 }

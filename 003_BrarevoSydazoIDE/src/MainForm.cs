@@ -1740,7 +1740,8 @@ namespace Brarevo.SydazoIDE
         /// <param name="filename">開くファイル名</param>
         private void myShowSourceCommand(string filename)
         {
-            this.myShowSourceCommand(filename, 1, false, false);
+            // The command takes a 0-based line, so the first line is 0.
+            this.myShowSourceCommand(filename, 0, false, false);
         }
         /// <summary>
         /// 指定したファイルを過去に編集したかどうかによって、開くタブを切り替える
