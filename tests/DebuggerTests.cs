@@ -12,6 +12,7 @@ namespace SydazoIDE.Tests
 	/// <summary>
 	/// Debugging tests/sample/Sample.cs through Debuggee, Chain, Frame, the values and libcordbg.so.
 	/// </summary>
+	[Collection("cordbg")]
 	public class DebuggerTests
 	{
 		private const int MainLine = 12, NumbersLine = 13, SumLine = 20, TwiceLine = 8, ReturnLine = 9;

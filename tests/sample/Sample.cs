@@ -1,7 +1,7 @@
 using System;
 using Sydazo.Algorithms;
 
-// The program the debugger tests debug (tests/DebuggerTests.cs names its lines).
+// The program the debugger and IDE tests debug (tests/DebuggerTests.cs and IdeDebugTests.cs name its lines).
 class Sample
 {
 	static int Twice(int n)
@@ -19,6 +19,11 @@ class Sample
 		table.Insert("x");
 		int sum = Twice(numbers[0]);
 		Console.WriteLine(sum);
+		AvlTreeNode avl = new AvlTreeNode(); avl.Insert(7); avl.Insert(3);
+		OpenHashtable open = new OpenHashtable(3); open.Insert("y");
+		int[] zeros = new int[5];
+		if (System.IO.File.Exists("sleep"))
+			System.Threading.Thread.Sleep(60000);
 		if (System.IO.File.Exists("throw"))
 			throw new InvalidOperationException("thrown by the sample");
 	}
