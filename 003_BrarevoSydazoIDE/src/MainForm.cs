@@ -2376,6 +2376,8 @@ namespace Brarevo.SydazoIDE
             // EnableRaisingEvents must be true, or Exited never fires and the form never leaves
             // run mode.
             this.myRunWithoutDebugProcess.EnableRaisingEvents = true;
+            // Exited comes on a pool thread; the form makes it run on the UI thread, which its handler changes.
+            this.myRunWithoutDebugProcess.SynchronizingObject = this;
             RunWithoutDebugManager.RunWithoutDebug(exeFileName, tempFileName, this.myRunWithoutDebugProcess);
         }
         /// <summary>
