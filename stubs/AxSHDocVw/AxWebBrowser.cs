@@ -289,6 +289,9 @@ namespace AxSHDocVw
 			html = Regex.Replace(html, @"<!--.*?-->|<(script|style|head)\b.*?</\1\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			myPage.SuspendLayout();
 			myPage.AutoScrollPosition = Point.Empty;
+			// A clicked link is disposed with its page, and the keyboard focus with it: the
+			// browser keeps the focus instead, so shortcut keys still reach the form.
+			bool focused = myPage.ContainsFocus;
 			while (myPage.Controls.Count > 0)
 			{
 				myPage.Controls[0].Dispose();
@@ -362,6 +365,10 @@ namespace AxSHDocVw
 			}
 			myAddBlock(text, links, heading > 0, pre);
 			myPage.ResumeLayout();
+			if (focused)
+			{
+				Focus();
+			}
 			myLayout();
 		}
 
