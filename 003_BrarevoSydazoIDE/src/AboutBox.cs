@@ -11,7 +11,7 @@ namespace Brarevo.SydazoIDE
 	{
 		public AboutBox()
 		{
-			Text = "双葉について";
+			Text = "バージョン情報";
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;

@@ -65,9 +65,7 @@ namespace Brarevo.SydazoIDE
 			{
 				File.WriteAllBytes(param.OutputAssembly, exe.ToArray());
 				File.WriteAllBytes(pdbPath, pdb.ToArray());
-				results.PathToAssembly = param.OutputAssembly;
 			}
-			results.NativeCompilerReturnValue = emitted.Success ? 0 : 1;
 			return new Result(results);
 		}
 

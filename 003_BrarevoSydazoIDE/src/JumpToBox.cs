@@ -57,7 +57,7 @@ namespace Brarevo.SydazoIDE
 		public int DefaultLine
 		{
 			get { return (int)myNumber.Value; }
-			set { myNumber.Value = Math.Max(myNumber.Minimum, Math.Min(myNumber.Maximum, value)); }
+			set { myNumber.Value = value; }
 		}
 
 		/// <summary>

@@ -44,7 +44,6 @@ namespace Sydazo.Windows.Debugger
         private const int myLocalKind=1;
         private const int myStaticFieldKind=2;
         private ICorDebugFrame myInterface;
-        private bool myIsCurrent;
         private Value[][] myVars=new Value[3][];
         private ObjectValue myThis;
         private bool myThisRead=false;
@@ -57,7 +56,6 @@ namespace Sydazo.Windows.Debugger
         internal Frame(ICorDebugFrame interfaceToFrame,bool isCurrent)
         {
             myInterface=interfaceToFrame;
-            myIsCurrent=isCurrent;
         }
         /// <summary>
         /// 関数名を取得します。

@@ -91,7 +91,7 @@ namespace AxSHDocVw
 		private HTMLDocument myDocument = new HTMLDocument(string.Empty);
 		private Stack<string> myBack = new Stack<string>();
 		private Stack<string> myForward = new Stack<string>();
-		private bool myRegisterAsDropTarget = true;
+		private bool myRegisterAsDropTarget;
 		private bool myTitlePending;
 		private AxHost.State myOcxState;
 
@@ -107,10 +107,7 @@ namespace AxSHDocVw
 			myPage.AutoScroll = true;
 			myPage.BackColor = SystemColors.Window;
 			myPage.Resize += new EventHandler(myPage_Resize);
-			myPage.DragEnter += new DragEventHandler(myPage_DragEnter);
-			myPage.DragDrop += new DragEventHandler(myPage_DragDrop);
 			Controls.Add(myPage);
-			RegisterAsDropTarget = true;
 		}
 
 		/// <summary>The control's saved state; this stand-in keeps it only.</summary>
@@ -120,19 +117,11 @@ namespace AxSHDocVw
 			set { myOcxState = value; }
 		}
 
-		/// <summary>Whether a file dropped on the page is navigated to.</summary>
+		/// <summary>Whether a dropped file would be navigated to; this stand-in keeps it only.</summary>
 		public bool RegisterAsDropTarget
 		{
 			get { return myRegisterAsDropTarget; }
-			set
-			{
-				myRegisterAsDropTarget = value;
-				myPage.AllowDrop = value;
-				foreach (Control block in myPage.Controls)
-				{
-					block.AllowDrop = value;
-				}
-			}
+			set { myRegisterAsDropTarget = value; }
 		}
 
 		/// <summary>The loaded page, an <see cref="HTMLDocument"/>.</summary>
@@ -201,7 +190,7 @@ namespace AxSHDocVw
 			string html;
 			if (File.Exists(url))
 			{
-				html = myRead(url);
+				html = File.ReadAllText(url);
 				Match m = Regex.Match(html, @"<title[^>]*>(.*?)</title", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 				if (m.Success && m.Groups[1].Value.Trim().Length > 0)
 				{
@@ -246,29 +235,6 @@ namespace AxSHDocVw
 			if (TitleChange != null)
 			{
 				TitleChange(this, new DWebBrowserEvents2_TitleChangeEvent());
-			}
-		}
-
-		/// <summary>Reads a page in the charset its meta tag names, else UTF-8 (or its BOM).</summary>
-		private static string myRead(string path)
-		{
-			byte[] bytes = File.ReadAllBytes(path);
-			Encoding encoding = new UTF8Encoding(false);
-			string head = Encoding.ASCII.GetString(bytes, 0, Math.Min(bytes.Length, 2048));
-			Match m = Regex.Match(head, @"charset\s*=\s*[""']?([\w\-]+)", RegexOptions.IgnoreCase);
-			if (m.Success)
-			{
-				try
-				{
-					encoding = Encoding.GetEncoding(m.Groups[1].Value);
-				}
-				catch (ArgumentException)
-				{
-				}
-			}
-			using (StreamReader reader = new StreamReader(new MemoryStream(bytes), encoding, true))
-			{
-				return reader.ReadToEnd();
 			}
 		}
 
@@ -409,9 +375,6 @@ namespace AxSHDocVw
 				{
 					block.Font = new Font(FontFamily.GenericMonospace, Font.Size);
 				}
-				block.AllowDrop = myRegisterAsDropTarget;
-				block.DragEnter += new DragEventHandler(myPage_DragEnter);
-				block.DragDrop += new DragEventHandler(myPage_DragDrop);
 				block.LinkClicked += new LinkLabelLinkClickedEventHandler(myBlock_LinkClicked);
 				myPage.Controls.Add(block);
 			}
@@ -479,21 +442,6 @@ namespace AxSHDocVw
 				}
 			}
 			Navigate(url, ref o, ref o, ref o, ref o);
-		}
-
-		private void myPage_DragEnter(object sender, DragEventArgs e)
-		{
-			e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
-		}
-
-		private void myPage_DragDrop(object sender, DragEventArgs e)
-		{
-			string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-			if (files != null && files.Length > 0)
-			{
-				object o = null;
-				Navigate(files[0], ref o, ref o, ref o, ref o);
-			}
 		}
 	}
 }

@@ -423,15 +423,7 @@ namespace Sydazo.Algorithms.Windows
 		internal override void Show(ToolStripItem view)
 		{
 			base.Show(view);
-			ToolStripMenuItem menuItem = view as ToolStripMenuItem;
-			if (menuItem != null)
-			{
-				menuItem.Checked = myIsChecked;
-			}
-			else
-			{
-				((ToolStripButton)view).Checked = myIsChecked;
-			}
+			((ToolStripMenuItem)view).Checked = myIsChecked;
 		}
 
 		internal override void Show(MenuItem view)
@@ -446,7 +438,6 @@ namespace Sydazo.Algorithms.Windows
 	{
 		private CommandBarItemCollection myItems = new CommandBarItemCollection();
 		private List<ToolStripMenuItem> myStripViews = new List<ToolStripMenuItem>();
-		private List<MenuItem> myMenuViews = new List<MenuItem>();
 
 		public CommandBarMenu(string text) : base(null, text)
 		{
@@ -472,13 +463,7 @@ namespace Sydazo.Algorithms.Windows
 
 		internal override MenuItem CreateMenuView()
 		{
-			MenuItem view = new MenuItem();
-			for (int i = 0; i < myItems.Count; i++)
-			{
-				view.MenuItems.Add(myItems[i].CreateMenuItem());
-			}
-			myMenuViews.Add(view);
-			return view;
+			throw new NotSupportedException("A menu goes in a menu bar or a menu only.");
 		}
 
 		private void myInserted(int index, CommandBarItem item)
@@ -487,10 +472,6 @@ namespace Sydazo.Algorithms.Windows
 			{
 				view.DropDownItems.Insert(index, item.CreateStripItem(false));
 			}
-			foreach (MenuItem view in myMenuViews)
-			{
-				view.MenuItems.Add(index, item.CreateMenuItem());
-			}
 		}
 
 		private void myCleared()
@@ -498,10 +479,6 @@ namespace Sydazo.Algorithms.Windows
 			foreach (ToolStripMenuItem view in myStripViews)
 			{
 				view.DropDownItems.Clear();
-			}
-			foreach (MenuItem view in myMenuViews)
-			{
-				view.MenuItems.Clear();
 			}
 		}
 	}
