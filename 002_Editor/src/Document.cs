@@ -111,9 +111,6 @@ namespace Editor {
 
 		/// <returns>-1 if s is not found at or after startIndex</returns>
 		public int IndexOf(string s, int startIndex) {
-			if (startIndex > Text.Length) {
-				return -1;
-			}
 			return Text.IndexOf(s, startIndex, StringComparison.Ordinal);
 		}
 

@@ -21,10 +21,6 @@ namespace Editor {
 			get { return myDocument; }
 		}
 
-		public DocumentEventType Type {
-			get { return myType; }
-		}
-
 		public int Offset {
 			get { return myOffset; }
 		}

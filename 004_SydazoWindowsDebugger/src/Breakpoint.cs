@@ -98,8 +98,6 @@ namespace Sydazo.Windows.Debugger
         public Breakpoint(string s)
         {
             Match m=myMatch(s);
-            if(!m.Success)
-                throw new ArgumentException("ブレークポイントの文字列表現ではありません");
             myFileName=m.Result("${filename}");
             myPosition=new LogicalPosition(int.Parse(m.Result("${linenumber}"))-1,int.Parse(m.Result("${column}")));
             myEnabled=bool.Parse(m.Result("${enabled}"));

@@ -56,7 +56,7 @@ namespace Sydazo.Windows.Debugger
             }
         }
         /// <summary>
-        /// ToString builds the text in two parts: myType holds the last primitive name written and
+        /// ToString builds the text in two parts: myType holds the last type name written and
         /// myString collects the suffix pieces, each one prepended.
         /// </summary>
         private string myString = null;
@@ -95,7 +95,7 @@ namespace Sydazo.Windows.Debugger
             myString = str + myString;
         }
         /// <summary>
-        /// Replaces rather than accumulates, so only one primitive name survives a decode.
+        /// Replaces rather than accumulates, so only one type name survives a decode.
         /// </summary>
         private void myAddType(string type)
         {

@@ -247,12 +247,11 @@ namespace AxSHDocVw
 		}
 
 		private static readonly Regex myTokens = new Regex(@"<(/?)([a-zA-Z][a-zA-Z0-9]*)([^>]*)>|([^<]+)");
-		private static readonly Regex myBlockTags = new Regex(@"^(p|div|h[1-6]|ul|ol|li|dl|dt|dd|table|tr|pre|hr|blockquote|center|address|form|body)$");
 
-		/// <summary>Shows the page's body as blocks of text, one LinkLabel each.</summary>
+		/// <summary>Shows the page's body as blocks of text, one LinkLabel each: a heading (h1) or a paragraph (p) with its links (a).</summary>
 		private void myRender(string html)
 		{
-			html = Regex.Replace(html, @"<!--.*?-->|<(script|style|head)\b.*?</\1\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			html = Regex.Replace(html, @"<head\b.*?</head\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			myPage.SuspendLayout();
 			myPage.AutoScrollPosition = Point.Empty;
 			// A clicked link is disposed with its page, and the keyboard focus with it: the
@@ -265,20 +264,15 @@ namespace AxSHDocVw
 			StringBuilder text = new StringBuilder();
 			List<PageLink> links = new List<PageLink>();
 			PageLink open = null;
-			bool pre = false;
-			int heading = 0;
+			bool heading = false;
 			foreach (Match m in myTokens.Matches(html))
 			{
 				if (m.Groups[4].Success)
 				{
-					string s = WebUtility.HtmlDecode(m.Groups[4].Value);
-					if (!pre)
+					string s = Regex.Replace(WebUtility.HtmlDecode(m.Groups[4].Value), @"\s+", " ");
+					if (text.Length == 0 || text[text.Length - 1] == ' ')
 					{
-						s = Regex.Replace(s, @"\s+", " ");
-						if (text.Length == 0 || text[text.Length - 1] == ' ' || text[text.Length - 1] == '\n')
-						{
-							s = s.TrimStart();
-						}
+						s = s.TrimStart();
 					}
 					text.Append(s);
 					continue;
@@ -304,32 +298,13 @@ namespace AxSHDocVw
 						open = null;
 					}
 				}
-				else if (tag == "br")
+				else if (tag == "p" || tag == "h1")
 				{
-					text.Append('\n');
-				}
-				else if (tag == "td" || tag == "th")
-				{
-					text.Append(' ');
-				}
-				else if (myBlockTags.IsMatch(tag))
-				{
-					myAddBlock(text, links, heading > 0, pre);
-					if (tag == "pre")
-					{
-						pre = !close;
-					}
-					else if (tag[0] == 'h' && tag.Length == 2)
-					{
-						heading = close ? 0 : 1;
-					}
-					else if (tag == "li" && !close)
-					{
-						text.Append("・");
-					}
+					myAddBlock(text, links, heading);
+					heading = tag == "h1" && !close;
 				}
 			}
-			myAddBlock(text, links, heading > 0, pre);
+			myAddBlock(text, links, heading);
 			myPage.ResumeLayout();
 			if (focused)
 			{
@@ -350,7 +325,7 @@ namespace AxSHDocVw
 		}
 
 		/// <summary>Adds the text gathered so far as a block and starts a new one.</summary>
-		private void myAddBlock(StringBuilder text, List<PageLink> links, bool heading, bool pre)
+		private void myAddBlock(StringBuilder text, List<PageLink> links, bool heading)
 		{
 			string s = text.ToString().TrimEnd();
 			if (s.Length > 0)
@@ -370,10 +345,6 @@ namespace AxSHDocVw
 				if (heading)
 				{
 					block.Font = new Font(Font.FontFamily, Font.Size * 1.4f, FontStyle.Bold);
-				}
-				else if (pre)
-				{
-					block.Font = new Font(FontFamily.GenericMonospace, Font.Size);
 				}
 				block.LinkClicked += new LinkLabelLinkClickedEventHandler(myBlock_LinkClicked);
 				myPage.Controls.Add(block);
