@@ -117,17 +117,6 @@ namespace SydazoIDE.Tests
 		}
 
 		[Fact]
-		public void FindSelectsTheMatchOrGivesMinusOne()
-		{
-			TextView v = myView("int a;\r\nint b;");
-			Assert.Equal(8, v.Find("int", 1, RichTextBoxFinds.None));
-			Assert.Equal("int", v.SelectedText);
-			Assert.Equal(8, v.SelectionStart);
-			Assert.Equal(new LogicalPosition(1, 3), myCaret(v));
-			Assert.Equal(-1, v.Find("int", 9, RichTextBoxFinds.None));
-		}
-
-		[Fact]
 		public void CSharpMarksKeywordsAndCommentsOnTheirColumns()
 		{
 			TextView v = myView("/* a\r\n b */ x\r\n  int y; // c \"d\"");

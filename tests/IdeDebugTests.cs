@@ -92,10 +92,9 @@ namespace SydazoIDE.Tests
 			return v;
 		}
 
-		[Fact]
-		public void DebugStopsAtMainBreakpointsFillTheViewsStepMovesTheLineKillEnds()
+		/// <summary>Clicks the icon margin beside the Sum and Sleep lines: a breakpoint on each.</summary>
+		private void myIconClicks(TextView text)
 		{
-			TextView text = myTextView();
 			MethodInfo iconClick = typeof(TextView).GetMethod("myPanelIcon_MouseDown", Private);
 			foreach(int line in new[] { SumLine, SleepLine })
 			{
@@ -103,6 +102,13 @@ namespace SydazoIDE.Tests
 				iconClick.Invoke(text, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 4, y, 0) });
 			}
 			Assert.Equal(new[] { SumLine - 1, SleepLine - 1 }, myField<BreakpointManager>("myBPM").Breakpoints.Select(b => b.Position.LineNumber));
+		}
+
+		[Fact]
+		public void DebugStopsAtMainBreakpointsFillTheViewsStepMovesTheLineKillEnds()
+		{
+			TextView text = myTextView();
+			myIconClicks(text);
 
 			myClick("menuExecAndGo_Click");
 			Assert.Equal("デバッグモード", myMode());
@@ -153,6 +159,31 @@ namespace SydazoIDE.Tests
 			Assert.Equal(-1, text.CurrentMarkLineNumber);
 			Assert.Null(myView("arrayViewInt641").Source);
 			Assert.Empty(myChain());
+		}
+
+		[Fact]
+		public void AnUncheckedBreakpointIsPassedAndDeleteRemovesItFromTheList()
+		{
+			TextView text = myTextView();
+			myIconClicks(text);
+			BreakpointManager bpm = myField<BreakpointManager>("myBPM");
+			Breakpoint sleep = bpm.Breakpoints[1];
+			BreakpointView view = myField<BreakpointView>("breakpointView1");
+			ListView list = myField<ListView>("listView", view);
+			myClick("menuExecAndGo_Click");
+			Assert.True(sleep.Valid);
+			list.Items[0].Checked = false;
+			Assert.False(bpm.Breakpoints[0].Enabled);
+			myClick("menuExecAndGo_Click");
+			Assert.Equal(SleepLine, text.CurrentMarkLineNumber + 1);
+
+			list.Items[0].Selected = true;
+			view.GetType().GetMethod("menuItem1_Click", Private).Invoke(view, new object[] { null, EventArgs.Empty });
+			Assert.Equal(new[] { sleep }, bpm.Breakpoints);
+			Assert.Equal(new[] { "Sample.cs " + SleepLine }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text + " " + i.SubItems[2].Text));
+			myClick("menuExecAndGo_Click");
+			myWaitFor(() => myMode() == "編集モード");
+			Assert.False(sleep.Valid);
 		}
 
 		[Fact]

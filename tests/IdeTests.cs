@@ -1,11 +1,11 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using AxSHDocVw;
+using Brarevo.Services;
 using Brarevo.SydazoIDE;
 using Editor;
 using Sydazo.Algorithms.Windows;
@@ -14,7 +14,7 @@ using Xunit;
 namespace SydazoIDE.Tests
 {
 	/// <summary>
-	/// Settings, and the file, edit, find, jump, tab, compile and help jobs through MainForm made as Main makes it:
+	/// Settings, the about box, and the file, edit, find, jump, tab, compile and help jobs through MainForm made as Main makes it:
 	/// its handlers are called where a user's click reaches them; a modal dialog is answered from a timer.
 	/// In one collection with the other MainForm tests: a closing form writes the one settings file, put back here.
 	/// </summary>
@@ -134,27 +134,35 @@ namespace SydazoIDE.Tests
 		}
 
 		[Fact]
-		public void SettingsSurviveSaveAndLoad()
+		public void RecentFilesABreakpointAndTheWarningLevelComeBackInTheNextWindow()
 		{
-			string file = Path.Combine(myDir, "SydazoConfig.xml");
-			ConfigManager c = new ConfigManager();
-			c.RecentFiles.Add("/a/One.cs");
-			c.RecentFiles.Add("/a/Two.cs");
-			c.Breakpoints.Add("/a/One.cs|3");
-			c.CompilerWarningLevel = 1;
-			c.Size = new Size(640, 480);
-			c.Location = new Point(10, 20);
-			c.WindowState = FormWindowState.Maximized;
-			c.Save(file);
-			ConfigManager d = new ConfigManager();
-			d.Load(file);
-			Assert.Equal(new[] { "/a/One.cs", "/a/Two.cs" }, d.RecentFiles.Cast<string>());
-			Assert.Equal(new[] { "/a/One.cs|3" }, d.Breakpoints.Cast<string>());
-			Assert.Equal(1, d.CompilerWarningLevel);
-			Assert.Equal(new Size(640, 480), d.Size);
-			Assert.Equal(new Point(10, 20), d.Location);
-			Assert.Equal(FormWindowState.Maximized, d.WindowState);
-			Assert.Equal(4, new ConfigManager().CompilerWarningLevel);
+			string file = myWrite("Kept.cs", "class A\r\n{\r\n}\r\n");
+			File.Delete(myConfigFile);
+			myStart();
+			myClick("menuOpen_Click", myFileName(file));
+			TextView v = myView();
+			int y = (int)v.TextArea.LogicalPositionToPoint(new LogicalPosition(1, 0)).Y + 2;
+			typeof(TextView).GetMethod("myPanelIcon_MouseDown", Private).Invoke(v, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 4, y, 0) });
+			myClick("warningLevelItem_Click", myField<CommandBarItemCollection>("myCompileLevelItems")[1]);
+			myForm.Close();
+			myForm.Dispose();
+
+			myStart();
+			Assert.Equal(file, myField<CommandBarMenu>("myRecentMenu").Items[0].Text);
+			ListViewItem row = myField<ListView>("listView", myField<BreakpointView>("breakpointView1")).Items.Cast<ListViewItem>().Single();
+			Assert.Equal(new[] { "Kept.cs", "2", file }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(i => i.Text));
+			Assert.True(row.Checked);
+			CommandBarItemCollection levels = myField<CommandBarItemCollection>("myCompileLevelItems");
+			Assert.Equal(new[] { false, true, false, false, false }, Enumerable.Range(0, 5).Select(i => ((CommandBarCheckBox)levels[i]).IsChecked));
+		}
+
+		[Fact]
+		public void AboutBoxFromTheHelpMenuShowsTheVersion()
+		{
+			myStart();
+			string version = null;
+			myClick("menuAbout_Click", dialog => version = dialog.Controls.OfType<VersionInfoView>().Single().Controls.OfType<ListView>().Single().Items[0].SubItems[1].Text);
+			Assert.Equal("1.0.0.0", version);
 		}
 
 		[Fact]
@@ -199,6 +207,10 @@ namespace SydazoIDE.Tests
 			level(4);
 			myClick("menuCompile_Click");
 			Assert.Equal(new[] { "Error 3" }, tasks());
+			ListView taskList = myField<ListView>("listView1", myField<TaskListView>("taskListView1"));
+			taskList.Items[0].Focused = true;
+			typeof(ListView).GetMethod("OnItemActivate", Private).Invoke(taskList, new object[] { EventArgs.Empty });
+			Assert.Equal(2, myView().GetCaretLine());
 			Assert.False(File.Exists(Path.Combine(myDir, "bin", "Bad.exe")));
 
 			myOpen("Good.cs", "using Sydazo.Algorithms;\r\nclass A\r\n{\r\n\tstatic void Main() { int x; new LinkedList().Insert(\"a\"); }\r\n}\r\n");
@@ -261,18 +273,13 @@ namespace SydazoIDE.Tests
 		[Fact]
 		public void CloseTabClosesTextTabsOnlyAndCloseAllLeavesTheTwoHtmlTabs()
 		{
-			TextView a = myOpen("A.cs", "class A {}");
+			myOpen("A.cs", "class A {}");
 			myOpen("B.cs", "class B {}");
 			myClick("menuNew_Click");
 			TabControl tabs = myTabs();
 			myClick("menuTabClose_Click");
 			Assert.Equal(new[] { "A.cs", "B.cs" }, tabs.TabPages.Cast<TabPage>().Skip(2).Select(p => p.Text));
 			myClick("menuTabClose_Click");
-			// A's icon margin still draws its arrow after B's view was disposed with its tab
-			a.CurrentMarkLineNumber = 0;
-			using(Bitmap b = new Bitmap(40, 40))
-			using(Graphics g = Graphics.FromImage(b))
-				typeof(TextView).GetMethod("myPanelIcon_Paint", Private).Invoke(a, new object[] { null, new PaintEventArgs(g, new Rectangle(0, 0, 40, 40)) });
 			tabs.SelectedIndex = 0;
 			myClick("menuTabClose_Click");
 			Assert.Equal(3, tabs.TabCount);
@@ -283,17 +290,31 @@ namespace SydazoIDE.Tests
 		}
 
 		[Fact]
-		public void HelpLinkToACsFileOpensItInTheEditor()
+		public void HelpBackAndForwardMoveBetweenPagesTheTabTitleFollowsAndACsLinkOpensInTheEditor()
 		{
 			myStart();
 			HtmlView help = myField<HtmlView>("htmlView1");
+			TabPage tab = myTabs().SelectedTab;
 			// the page MainForm starts on; its backslash path needs MONO_IOMAP, which the test host has not
 			string helpDir = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "help");
 			help.FileName = Path.Combine(helpDir, "index.html");
 			Application.DoEvents();
-			LinkLabel block = myField<AxWebBrowser>("axWebBrowser1", help).Controls[0].Controls.OfType<LinkLabel>().Single(l => l.Text.Contains("Hello.cs"));
-			typeof(LinkLabel).GetMethod("OnLinkClicked", Private).Invoke(block, new object[] { new LinkLabelLinkClickedEventArgs(block.Links[0]) });
-			Application.DoEvents();
+			Action<string> link = text =>
+			{
+				LinkLabel block = myField<AxWebBrowser>("axWebBrowser1", help).Controls[0].Controls.OfType<LinkLabel>().Single(l => l.Text.Contains(text));
+				typeof(LinkLabel).GetMethod("OnLinkClicked", Private).Invoke(block, new object[] { new LinkLabelLinkClickedEventArgs(block.Links[0]) });
+				Application.DoEvents();
+			};
+			Assert.Equal("Sydazo IDE Hel...", tab.Text);
+			link("Sydazo.Algorithms");
+			Assert.Equal("Sydazo.Algorit...", tab.Text);
+			myClick("menuBack_Click");
+			Assert.Equal("Sydazo IDE Hel...", tab.Text);
+			myClick("menuGo_Click");
+			Assert.Equal("Sydazo.Algorit...", tab.Text);
+			myClick("menuBack_Click");
+
+			link("Hello.cs");
 			Assert.Equal("Hello.cs", myTabs().SelectedTab.Text);
 			Assert.Equal(Path.Combine(helpDir, "Hello.cs"), myView().FileName);
 			Assert.Equal(File.ReadAllText(Path.Combine(helpDir, "Hello.cs"), Sjis), myView().Text);

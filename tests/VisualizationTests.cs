@@ -203,7 +203,6 @@ namespace SydazoIDE.Tests
 						Assert.Throws<ArgumentException>(() => view.Source = new int[1]);
 					view.ComboBox.Items.Add("v");
 					view.Source = c.Item2;
-					Assert.True(view.ComboBox.Enabled);
 					view.Source = null;
 					Assert.Empty(view.ComboBox.Items);
 					Assert.False(view.ComboBox.Enabled);

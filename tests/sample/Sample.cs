@@ -1,7 +1,7 @@
 using System;
 using Sydazo.Algorithms;
 
-// The program the debugger and IDE tests debug (tests/DebuggerTests.cs and IdeDebugTests.cs name its lines).
+// The program the debugger and IDE tests debug (tests/IdeDebugTests.cs names its lines).
 class Sample
 {
 	static int Twice(int n)
