@@ -61,6 +61,14 @@ namespace SydazoIDE.Tests
 			Assert.True(table.Insert("g"));
 			Assert.False(table.Insert("h"));
 			Assert.Throws<ArgumentNullException>(() => table.Insert(null));
+
+			// a hash function may give a negative value: the probe starts at its absolute value
+			ClosedHashtable negative = new ClosedHashtable(s => -s.Length, 3);
+			Assert.True(negative.Insert("ab"));
+			Assert.Equal("ab", negative.Cells[2].Word);
+			Assert.True(negative.Member("ab"));
+			Assert.False(negative.Member("cd"));
+			Assert.True(negative.Delete("ab"));
 		}
 
 		[Fact]

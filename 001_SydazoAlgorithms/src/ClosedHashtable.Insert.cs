@@ -15,7 +15,7 @@ namespace Sydazo.Algorithms
 			int lp2, lp1, lp;
 			int free = -1;
 
-			lp2 = myHashFunction(s);
+			lp2 = Math.Abs(myHashFunction(s));
 			lp1 = lp2 % myTableSize;
 			lp = lp1;
 			// The word takes the first free cell, but the probe goes on to an Empty cell so that

@@ -108,9 +108,8 @@ namespace Sydazo.Algorithms
 
 			int lp2, lp1, lp;
 
-			lp2 = myHashFunction(s);
-			// The raw hash is not made non-negative here, so a negative hash gives a negative
-			// index and the array access throws.
+			// The hash is made non-negative, as in OpenHashtable, so the start index is in the table.
+			lp2 = Math.Abs(myHashFunction(s));
 			lp1 = lp2 % myTableSize;
 			lp = lp1;
 			// The do-while visits every cell at most once, wrapping from the end to index 0, and
@@ -156,7 +155,7 @@ namespace Sydazo.Algorithms
 
 			int lp2, lp1, lp;
 
-			lp2 = myHashFunction(s);
+			lp2 = Math.Abs(myHashFunction(s));
 			lp1 = lp2 % myTableSize;
 			lp = lp1;
 			while(true) {
