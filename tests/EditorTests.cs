@@ -117,6 +117,24 @@ namespace SydazoIDE.Tests
 		}
 
 		[Fact]
+		public void CaretKeysScrollALongLineIntoViewAndAClickLandsOnTheScrolledColumn()
+		{
+			TextView v = myView(new string('a', 400) + "\r\nb");
+			TextArea area = v.TextArea;
+			myKey(v, Keys.End);
+			Assert.True(area.VirtualTop.X > 0);
+			Assert.InRange(area.LogicalPositionToPoint(new LogicalPosition(0, 400)).X, 0, area.Width);
+
+			PointF column390 = area.LogicalPositionToPoint(new LogicalPosition(0, 390));
+			typeof(TextArea).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(area,
+				new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)column390.X + 1, 2, 0) });
+			Assert.Equal(new LogicalPosition(0, 390), myCaret(v));
+
+			myKey(v, Keys.Control | Keys.Home);
+			Assert.Equal(0, area.VirtualTop.X);
+		}
+
+		[Fact]
 		public void CSharpMarksKeywordsAndCommentsOnTheirColumns()
 		{
 			TextView v = myView("/* a\r\n b */ x\r\n  int y; // c \"d\"");

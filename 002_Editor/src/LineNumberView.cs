@@ -48,8 +48,9 @@ namespace Editor {
 				base.Font = value;
 
 				// Works on a clone of GenericTypographic, disposed after measuring, so the shared
-				// instance is not altered.
+				// instance is not altered. The clone measures trailing spaces, so the space has a width.
 				using (StringFormat format = (StringFormat) StringFormat.Clone()) {
+					format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
 					string sample = " ";
 
 					// N.B. ちょっとくらい文字が割れていても変ではないので、
@@ -137,15 +138,17 @@ namespace Editor {
 			int beginningNumber = (e.ClipRectangle.Top + myVirtualTop) / myFontHeight;
 			int endNumber = (e.ClipRectangle.Bottom + myVirtualTop) / myFontHeight + 1;
 
+			SolidBrush brush = new SolidBrush(ForeColor);
 			for (int i = beginningNumber; i < endNumber; i++) {
 				// Right-aligns the numbers by shifting them one cell per missing digit.
 				int paddingLength = figures - myGetFigures(i + 1);
 				string rendered = (i + 1).ToString();
 				e.Graphics.DrawString(rendered, Font,
-					new SolidBrush(ForeColor),
+					brush,
 					myFontWidth * paddingLength + leftMargin,
 					i * myFontHeight - myVirtualTop);
 			}
+			brush.Dispose();
 
 			// Dashed borders on both edges, drawn only over the clip range.
 			Pen linePen = new Pen(Color.FromKnownColor(KnownColor.ControlDark));
@@ -154,6 +157,7 @@ namespace Editor {
 				0, e.ClipRectangle.Bottom);
 			e.Graphics.DrawLine(linePen, Width - 1, e.ClipRectangle.Top,
 				Width - 1, e.ClipRectangle.Bottom);
+			linePen.Dispose();
 		}
 	}
 }

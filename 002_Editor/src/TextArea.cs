@@ -170,8 +170,10 @@ namespace Editor
 		}
 
     private int myGetLineHeight () {
-      float height=myGetStringSizeWithoutConsideringSpaces(this.CreateGraphics(),
-       " ").Height;
+      float height;
+      using(Graphics g=this.CreateGraphics()){
+        height=myGetStringSizeWithoutConsideringSpaces(g," ").Height;
+      }
       // The height is truncated, so rows are stacked at a whole-pixel pitch.
       int lineHeight=(int)height;
       return lineHeight;
@@ -199,7 +201,9 @@ namespace Editor
 
 		public int ColumnWidthAlpha {
 			get {
-				return (int)myGetStringSizeWithoutConsideringSpaces(this.CreateGraphics()," ").Width;
+				using(Graphics g=this.CreateGraphics()){
+					return (int)myGetStringSizeWithoutConsideringSpaces(g," ").Width;
+				}
 			}
 		}
 
@@ -342,7 +346,9 @@ namespace Editor
 
 		private float myGetStringWidth(string text)
     {
-			return this.myGetStringWidthWithGraphics(this.CreateGraphics(),text);
+			using(Graphics g=this.CreateGraphics()){
+				return this.myGetStringWidthWithGraphics(g,text);
+			}
 		}
 
 		//Reference:http://support.microsoft.com/support/kb/articles/Q192/6/49.ASP
@@ -376,6 +382,8 @@ namespace Editor
       return lineNumber;
     }
 		private int XPosToColumn(int lineNumber,float xPos) {
+			// xPos is a client X, as ColumnToXPos gives; the horizontal scroll turns it into a text X.
+			xPos+=this.VirtualTop.X;
 			if(xPos<0){
 				return 0;
 			}
@@ -579,7 +587,7 @@ namespace Editor
         this.LineHeight);
       // The rest of the row to the right of the text is filled with the back color, because the
       // background is never painted as a whole.
-      g.FillRectangle(new SolidBrush(this.BackColor),paintArea);
+      using(SolidBrush back=new SolidBrush(this.BackColor)) g.FillRectangle(back,paintArea);
 		}
 
 		private RectangleF myPaintLinePartWithHighlight(Graphics g,PointF p,
@@ -696,8 +704,10 @@ namespace Editor
       s=this.myGetDrawString(s);
 			float width=this.myGetStringWidthWithGraphics(g,s);
 			RectangleF r=new RectangleF(p,new SizeF(width,this.LineHeight));
-			g.FillRectangle(new SolidBrush(backColor),r);
-      g.DrawString(s,this.Font,new SolidBrush(foreColor),p.X,p.Y,this.StringFormat);
+			using(SolidBrush back=new SolidBrush(backColor),fore=new SolidBrush(foreColor)){
+				g.FillRectangle(back,r);
+				g.DrawString(s,this.Font,fore,p.X,p.Y,this.StringFormat);
+			}
       return new RectangleF(p,new SizeF(width,this.LineHeight));
     }
 
@@ -752,7 +762,7 @@ namespace Editor
         if(!myDocument.Contains(i)){
           Rectangle rect=new Rectangle(0,(int)this.LineNumberToYPos(i),
             this.ClientSize.Width,this.LineHeight);
-          g.FillRectangle(new SolidBrush(this.BackColor),rect);
+          using(SolidBrush back=new SolidBrush(this.BackColor)) g.FillRectangle(back,rect);
         }
         else{
           myPaintLine(g,base.ClientSize.Width,cloneHC[i],i);
@@ -774,7 +784,7 @@ namespace Editor
       }
 
       if(this.myIsCaretShouldDisplay){
-        g.DrawLine(new Pen(ForeColor,2),caretPos,caretBottom);
+        using(Pen pen=new Pen(ForeColor,2)) g.DrawLine(pen,caretPos,caretBottom);
       }
       this.myTimer.Interval=CaretBlinkInterval;
       // Each paint that covers the caret flips its visibility. The timer repaints the caret line

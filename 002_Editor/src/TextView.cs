@@ -96,8 +96,7 @@ namespace Editor {
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
-			// The bitmaps are disposed unconditionally, so all four must be assigned before the
-			// control is disposed or this throws.
+			// A bitmap that was never assigned is left alone.
 			if( disposing )
 			{
 				if(components != null)
@@ -106,13 +105,17 @@ namespace Editor {
 				}
 				if(myBPM != null)
 					myBPM.Changed -= new EventHandler(myBPM_Changed);
-				myArrowBitmap.Dispose();
+				if(myArrowBitmap != null)
+					myArrowBitmap.Dispose();
 				myArrowBitmap = null;
-				myBreakDisabledBitmap.Dispose();
+				if(myBreakDisabledBitmap != null)
+					myBreakDisabledBitmap.Dispose();
 				myBreakDisabledBitmap = null;
-				myBreakEnabledBitmap.Dispose();
+				if(myBreakEnabledBitmap != null)
+					myBreakEnabledBitmap.Dispose();
 				myBreakEnabledBitmap = null;
-				myBreakValidBitmap.Dispose();
+				if(myBreakValidBitmap != null)
+					myBreakValidBitmap.Dispose();
 				myBreakValidBitmap = null;
 
 				myPanelBracket.Dispose();
@@ -315,10 +318,11 @@ namespace Editor {
 		public Sydazo.Windows.Debugger.BreakpointManager BreakpointManager
 		{
 			get{ return myBPM; }
-			// Each assignment subscribes to Changed again without detaching from the previous
-			// manager, so setting the same manager twice repaints twice.
+			// The previous manager is detached first, so each assignment leaves one subscription.
 			set
 				{
+					if( myBPM != null )
+						myBPM.Changed -= new EventHandler(myBPM_Changed);
 					myBPM = value;
 					if( myBPM != null )
 				{
@@ -565,8 +569,8 @@ namespace Editor {
 				return;
 
 			// A breakpoint is keyed by file name, so without a name there is nothing to attach it
-			// to. A null name passes this test.
-			if( FileName == string.Empty ) return;
+			// to.
+			if( FileName == null || FileName == string.Empty ) return;
 
 			int LineHeight = this.myTextArea.LineHeight;
 			// Clicks below the last line are ignored; for example, with 10 lines of 16 pixels
@@ -581,9 +585,9 @@ namespace Editor {
 				// otherwise the loop falls through to adding one.
 				foreach( Sydazo.Windows.Debugger.Breakpoint bp in myBPM.Breakpoints )
 				{
-					// This loop does not compare file names, so a breakpoint from another file on
-					// the same line number can be removed here.
-					if( bp.Position.LineNumber <= Lines.Length )
+					// Only this file's breakpoints are compared, without case, as the paint does.
+					if( bp.Position.LineNumber <= Lines.Length &&
+						String.Compare(bp.FileName,this.myFileName,true) == 0 )
 					{
 						LogicalPosition lp = new LogicalPosition(bp.Position.LineNumber,0);
 						int y = (int)this.myTextArea.LogicalPositionToPoint(lp).Y;
@@ -628,10 +632,10 @@ namespace Editor {
 			{
 				foreach( Sydazo.Windows.Debugger.Breakpoint bp in this.myBPM.Breakpoints )
 				{
-					// Only breakpoints of this file are drawn, compared without case. This throws
-					// if myFileName is null.
+					// Only breakpoints of this file are drawn, compared without case; with no file
+					// name none is.
 					if( bp.Position.LineNumber <= this.Lines.Length && 
-						bp.FileName.ToLower() == this.myFileName.ToLower() )
+						String.Compare(bp.FileName,this.myFileName,true) == 0 )
 					{
 						LogicalPosition lp = new LogicalPosition(bp.Position.LineNumber,0);
 
@@ -785,11 +789,10 @@ namespace Editor {
 			int topLineNumber;
 			int bottomLineNumber;
 
-			// With no visible lines, the line number is used directly as the scroll value instead
-			// of a pixel offset.
+			// With no visible lines, the line's pixel offset is the scroll value.
 			if( myTextArea.VisibleLineCount == 0 )
 			{
-				vScrollBar.Value = lp.LineNumber;
+				vScrollBar.Value = lp.LineNumber*myTextArea.LineHeight;
 				
 			}
 			else
@@ -812,13 +815,14 @@ namespace Editor {
 			}
 
 			// 指定位置が表示画面の左側にないか
+			// The point is made a text X, like VirtualTop.X and the scroll values.
 			PointF point = myTextArea.LogicalPositionToPoint(lp);
+			point.X += myTextArea.VirtualTop.X;
 
 			if(point.X < myTextArea.VirtualTop.X )
 			{
-				// The scroll value here is a column index, while hScrollBar_ValueChanged uses the
-				// value as a pixel X.
-				hScrollBar.Value = myTextArea.PointToLogicalPositionAlpha(point).Column;
+				// The scroll value is a pixel X, as hScrollBar_ValueChanged uses it.
+				hScrollBar.Value = myTextArea.PointToLogicalPositionAlpha(point).Column*myTextArea.ColumnWidthAlpha;
 				return;
 			}
 
@@ -826,7 +830,7 @@ namespace Editor {
 			if( myTextArea.VirtualTop.X + myTextArea.Width < point.X )
 			{
 				int c = myTextArea.PointToLogicalPositionAlpha(point).Column-myTextArea.VisibleColumnCountMin;
-				hScrollBar.Value = c + 1;
+				hScrollBar.Value = (c + 1)*myTextArea.ColumnWidthAlpha;
 			}
 		}
 
