@@ -31,6 +31,8 @@ namespace SydazoIDE.Tests
 		public IdeTests()
 		{
 			Directory.CreateDirectory(myDir);
+			// Mono's file dialog falls back to the desktop when its last folder is gone, and asks about a missing one
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			myConfigBefore = File.Exists(myConfigFile) ? File.ReadAllBytes(myConfigFile) : null;
 		}
 		public void Dispose()
@@ -138,11 +140,19 @@ namespace SydazoIDE.Tests
 		{
 			string file = myWrite("Kept.cs", "class A\r\n{\r\n}\r\n");
 			File.Delete(myConfigFile);
+			string other = myWrite("Other.cs", "class B\r\n{\r\n}\r\n");
 			myStart();
+			myCall("myShowSourceCommand", other);
 			myClick("menuOpen_Click", myFileName(file));
 			TextView v = myView();
 			int y = (int)v.TextArea.LogicalPositionToPoint(new LogicalPosition(1, 0)).Y + 2;
-			typeof(TextView).GetMethod("myPanelIcon_MouseDown", Private).Invoke(v, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 4, y, 0) });
+			Action iconClick = () => typeof(TextView).GetMethod("myPanelIcon_MouseDown", Private).Invoke(myView(), new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 4, y, 0) });
+			iconClick();
+			// the same line of another file gets a breakpoint of its own, which a second click removes
+			myCall("myShowSourceCommand", other);
+			iconClick();
+			Assert.Equal(2, myField<Sydazo.Windows.Debugger.BreakpointManager>("myBPM").Breakpoints.Length);
+			iconClick();
 			myClick("warningLevelItem_Click", myField<CommandBarItemCollection>("myCompileLevelItems")[1]);
 			myForm.Close();
 			myForm.Dispose();
@@ -183,6 +193,12 @@ namespace SydazoIDE.Tests
 			myClick("menuSave_Click");
 			Assert.Equal("New.cs", tab.Text);
 			Assert.Equal(Sjis.GetBytes("/*日本語*/" + template), File.ReadAllBytes(file));
+			// Save As under the tab's own name keeps the tab (the file gone, so the dialog asks nothing)
+			File.Delete(file);
+			myClick("menuSaveAs_Click", myFileName(file));
+			Assert.Same(tab, myTabs().SelectedTab);
+			Assert.True(File.Exists(file));
+			Assert.Equal(new[] { "New.cs" }, myTabs().TabPages.Cast<TabPage>().Skip(2).Select(p => p.Text));
 		}
 
 		[Fact]
@@ -318,6 +334,11 @@ namespace SydazoIDE.Tests
 			Assert.Equal("Hello.cs", myTabs().SelectedTab.Text);
 			Assert.Equal(Path.Combine(helpDir, "Hello.cs"), myView().FileName);
 			Assert.Equal(File.ReadAllText(Path.Combine(helpDir, "Hello.cs"), Sjis), myView().Text);
+			// the help page changes behind the source tab: the help tab takes the title
+			help.GoForward();
+			Application.DoEvents();
+			Assert.Equal("Hello.cs", myTabs().SelectedTab.Text);
+			Assert.Equal("Sydazo.Algorit...", tab.Text);
 		}
 	}
 }

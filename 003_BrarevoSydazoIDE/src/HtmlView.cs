@@ -206,8 +206,8 @@ namespace Brarevo.SydazoIDE
 		{
 			string url = e.uRL.ToString();
 			// These URLs are passed to LinkClicked and never load in this view: http links, any
-			// URL ending in "cs", and the one navigation started by NewWindow3.
-			if( url.StartsWith("http://") || url.EndsWith("cs") || myNewWindowTried )
+			// URL ending in ".cs", and the one navigation started by NewWindow3.
+			if( url.StartsWith("http://") || url.EndsWith(".cs") || myNewWindowTried )
 			{
 				if( LinkClicked != null )
 				{

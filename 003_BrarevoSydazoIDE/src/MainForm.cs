@@ -453,9 +453,8 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void htmlView1_TitleChanged(object sender, System.EventArgs e)
         {
-            // The selected tab is renamed, so this assumes the help tab is the one shown when the
-            // title changes.
-            this.tabControl2.SelectedTab.Text = this.myGetRuledTitle(this.htmlView1.Title);
+            // The help tab is renamed, whichever tab is shown when the title changes.
+            this.tabPage7.Text = this.myGetRuledTitle(this.htmlView1.Title);
         }
         #endregion
 
@@ -993,7 +992,7 @@ namespace Brarevo.SydazoIDE
             if (File.Exists(filename))
             {
                 //リストから削除して表示し、最新のマークをつけて表示
-                this.myConfig.RecentFiles.Remove(filename);
+                this.myRecentFilesAdd(filename);
                 this.myShowSourceCommand(filename);
             }
             //なかったら削除して、エラー表示
@@ -1522,9 +1521,10 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void htmlView_CanGoForwardChanged(object sender, EventArgs e)
         {
-            // These handlers read the active tab. This assumes an HTML tab is selected when the
-            // browser raises the event.
-            this.myGoButton.IsEnabled = this.myGetActiveHtmlView().CanGoForward;
+            // These handlers follow the active tab's browser only; switching tabs sets the buttons
+            // for the others.
+            if (sender == this.myGetActiveHtmlView())
+                this.myGoButton.IsEnabled = this.myGetActiveHtmlView().CanGoForward;
         }
         /// <summary>
         /// コマンド「戻る」のためのイベント
@@ -1538,7 +1538,8 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void htmlView_CanGoBackChanged(object sender, EventArgs e)
         {
-            this.myBackButton.IsEnabled = this.myGetActiveHtmlView().CanGoBack;
+            if (sender == this.myGetActiveHtmlView())
+                this.myBackButton.IsEnabled = this.myGetActiveHtmlView().CanGoBack;
         }
         #endregion HTML表示 外部イベント ハンドラ
 
@@ -1937,7 +1938,8 @@ namespace Brarevo.SydazoIDE
                     string content = this.myGetActiveTabTextView().Text;
 
                     //すでに保存されているファイルならば
-                    if (this.myOpenedFiles.Contains(fname))
+                    // (in another tab: saving under the tab's own name keeps the tab)
+                    if (this.myOpenedFiles.Contains(fname) && this.myOpenedFiles[fname] != this.tabControl2.SelectedTab)
                     {
                         //未保存でなく、すでにファイルが開かれていたら
                         //(「下書き保存」つまり未保存であり「名前をつけて保存」可能なら、

@@ -45,6 +45,7 @@ namespace Brarevo.SydazoIDE
 			textView1.LinkClicked += new LinkClickedEventHandler(SourceView_LinkClicked);
 			pictureBox1.Paint += new PaintEventHandler(pictureBox1_Paint);
 			pictureBox1.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
+			textView1.VScroll += new EventHandler(textView1_VScroll);
 		}
 
 		/// <summary>
@@ -58,6 +59,8 @@ namespace Brarevo.SydazoIDE
 				{
 					components.Dispose();
 				}
+				if (myBPM != null)
+					myBPM.Changed -= new EventHandler(myBPM_Changed);
 			}
 			base.Dispose(disposing);
 		}
@@ -81,6 +84,11 @@ namespace Brarevo.SydazoIDE
 			this.pictureBox1.Size = new System.Drawing.Size(16, 304);
 			this.pictureBox1.TabIndex = 0;
 			this.pictureBox1.TabStop = false;
+			// 
+			// textView1
+			// 
+			this.textView1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.Controls.Add(this.textView1);
 			this.Controls.Add(this.pictureBox1);
 			this.Name = "SourceView";
 			this.Size = new System.Drawing.Size(472, 304);
@@ -380,7 +388,7 @@ namespace Brarevo.SydazoIDE
 			}
 
 			// 現在位置アイコンの描画
-			if (myCurrentMarkEnabled && myCurrentMarkLineNumber > 0)
+			if (myCurrentMarkEnabled && myCurrentMarkLineNumber > 0 && myCurrentMarkLineNumber <= myOffset.Length)
 			{
 				// myOffset は表示される要素ごとにセットされる位置オフセット
 				int y = textView1.GetPositionFromCharIndex(myOffset[myCurrentMarkLineNumber - 1]).Y;
@@ -396,6 +404,8 @@ namespace Brarevo.SydazoIDE
 
 		private void textView1_VScroll(object sender, EventArgs e)
 		{
+			// The icons follow the lines, so the margin is drawn again at the new scroll position.
+			pictureBox1.Invalidate();
 		}
 
 		BreakpointManager myBPM;
@@ -403,6 +413,9 @@ namespace Brarevo.SydazoIDE
 		{
 			set
 			{
+				// The previous manager is detached, so only the current one repaints the margin.
+				if (myBPM != null)
+					myBPM.Changed -= new EventHandler(myBPM_Changed);
 				myBPM = value;
 				// Breakpoint changes trigger a margin repaint.
 				if (myBPM != null)
@@ -415,7 +428,8 @@ namespace Brarevo.SydazoIDE
 			if (e.Button != System.Windows.Forms.MouseButtons.Left)
 				return;
 
-			if (this.FileName == string.Empty)
+			// With no text there is no line to put a breakpoint on.
+			if (this.FileName == string.Empty || myOffset.Length == 0)
 				return;
 
 			// A click more than 16 pixels below the top of the last line is ignored. 16 is the

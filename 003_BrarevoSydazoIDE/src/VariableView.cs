@@ -57,9 +57,9 @@ namespace Brarevo.SydazoIDE
 		// 値が変更された項目は赤く表示する
 		private void myEmphasisListView(ListView lv, ListViewItem[] newItems)
 		{
-			// Rows are keyed by symbol plus type. StringDictionary keys ignore case, and Add
-			// throws if two existing rows share a key.
-			StringDictionary oldSd = new StringDictionary();
+			// Rows are keyed by symbol plus type, with case, as C# names are (sum and Sum are two
+			// rows). Two rows of one key (the i of two loops) keep the later value.
+			Hashtable oldSd = new Hashtable();
 			string pairName;
 			string value;
 			foreach (ListViewItem lvi in lv.Items)
@@ -68,7 +68,7 @@ namespace Brarevo.SydazoIDE
 				value = null;
 				pairName = lvi.SubItems[0].Text + lvi.SubItems[2].Text;
 				value = lvi.SubItems[1].Text;
-				oldSd.Add(pairName, value);
+				oldSd[pairName] = value;
 			}
 			// --------
 
@@ -79,7 +79,7 @@ namespace Brarevo.SydazoIDE
 				pairName_ = lvi.SubItems[0].Text + lvi.SubItems[2].Text;
 				// A value turns red only when the same key existed before and its text differs.
 				// New rows keep the normal color.
-				if (oldSd.ContainsKey(pairName_) && lvi.SubItems[1].Text != oldSd[pairName_])
+				if (oldSd.ContainsKey(pairName_) && lvi.SubItems[1].Text != (string)oldSd[pairName_])
 				{
 					// Without this the row style overrides the sub-item color and the red would
 					// not show.

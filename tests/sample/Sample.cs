@@ -21,7 +21,7 @@ class Sample
 		Console.WriteLine(sum);
 		AvlTreeNode avl = new AvlTreeNode(); avl.Insert(7); avl.Insert(3);
 		OpenHashtable open = new OpenHashtable(3); open.Insert("y");
-		int[] zeros = new int[5];
+		int[] zeros = new int[5]; int Sum = sum; for (int i = 0; i < 1; i++) { } for (int i = 0; i < 1; i++) { } // locals alike but for case, and one name twice
 		if (System.IO.File.Exists("sleep"))
 			System.Threading.Thread.Sleep(60000);
 		if (System.IO.File.Exists("throw"))
