@@ -84,9 +84,9 @@ namespace Sydazo.Windows.Debugger
             if(!m.Success)
                 return false;
             string filename=m.Result("${filename}");
-            // The line is passed as parsed, without undoing the +1 that ToString adds. A digit run
-            // too long for int makes int.Parse throw instead of returning false.
-            int line=int.Parse(m.Result("${linenumber}"));
+            // The +1 that ToString adds is undone, as the constructor does. A digit run too long
+            // for int makes int.Parse throw instead of returning false.
+            int line=int.Parse(m.Result("${linenumber}"))-1;
             int col=int.Parse(m.Result("${column}"));
             bool enabled=bool.Parse(m.Result("${enabled}"));
             return IsValid(filename,line,col,enabled);

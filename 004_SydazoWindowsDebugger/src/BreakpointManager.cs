@@ -99,9 +99,9 @@ namespace Sydazo.Windows.Debugger
         {
             if(!myBreakpoints.Contains(bp))
                 throw new ArgumentException("指定されたブレークポイントは存在しません");
-            // Only breakpoints that are both registered and enabled exist on the native side;
-            // disabled ones were already removed by OnChanged.
-            if(bp.Valid && bp.Enabled)
+            // Every registered breakpoint exists on the native side, also one disabled since the
+            // last OnChanged, which removes disabled ones only when it runs.
+            if(bp.Valid)
             {
                 BreakpointRemove(new StringBuilder(bp.ID.ToString()));
             }
