@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Sydazo.Algorithms;
 using Sydazo.Algorithms.Windows.Forms;
@@ -155,6 +156,16 @@ namespace SydazoIDE.Tests
 				Assert.NotEqual(0, Count(b, cell3, Dark));
 				Assert.Equal(0, Count(b, cell3, Red));
 				Assert.Equal(0, Count(b, cell4, c => c.ToArgb() != Color.White.ToArgb()));
+
+				// Too narrow for one column: no cell to draw, and no fault.
+				Exception thrown = null;
+				ThreadExceptionEventHandler record = (s, e) => thrown = e.Exception;
+				Application.ThreadException += record;
+				view.Width = 120;
+				view.Source = table;
+				Application.DoEvents();
+				Application.ThreadException -= record;
+				Assert.Null(thrown);
 			}
 		}
 

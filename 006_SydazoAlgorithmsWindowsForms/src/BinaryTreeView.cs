@@ -193,6 +193,8 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			RectangleF rectF = new System.Drawing.RectangleF(0.0F, 0.0F, 1000.0F, 1000.0F);
 			System.Drawing.Region[] regions = g.MeasureCharacterRanges(strN, font, rectF, sf);
 			RectangleF measuredRectF = regions[0].GetBounds(g);
+			regions[0].Dispose();
+			sf.Dispose();
 			g.DrawString(
 				strN,
 				font,

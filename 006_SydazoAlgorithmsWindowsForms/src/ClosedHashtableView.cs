@@ -82,6 +82,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			Region[] regions = g.MeasureCharacterRanges("000", rowFont, rectF, sf);
 			RectangleF measuredRectF = regions[0].GetBounds(g);
 
+			regions[0].Dispose();
 			sf.Dispose();
 
 			// Each column is 100 pixels wide, after a 25-pixel row header and a 10-pixel margin.
@@ -157,8 +158,9 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			ary.CopyTo(rects);
 			using (Pen p = new Pen(Color.Black, 1.0F)) {
 				// All cell outlines are drawn in one call after the text, using the rectangles
-				// collected above.
-				g.DrawRectangles(p, rects);
+				// collected above. A view too small for one cell has none to draw.
+				if (rects.Length > 0)
+					g.DrawRectangles(p, rects);
 			}
 
 			columnFont.Dispose();
