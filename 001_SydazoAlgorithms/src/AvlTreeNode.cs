@@ -110,25 +110,25 @@ namespace Sydazo.Algorithms
 		{
 			get
 			{
-				int lq, lp;
+				int rightHeight, leftHeight;
 
-				lp = 0;
-				lq = 0;
+				leftHeight = 0;
+				rightHeight = 0;
 
 				// This repeats the base Height through the AvlTreeNode-typed Left and Right
 				// properties hidden with new.
 				if(Left != null) {
-					lp = Left.Height;
+					leftHeight = Left.Height;
 				}
 
 				if(Right != null) {
-					lq = Right.Height;
+					rightHeight = Right.Height;
 				}
 
-				if(lp > lq) {
-					return lp + 1;
+				if(leftHeight > rightHeight) {
+					return leftHeight + 1;
 				} else {
-					return lq + 1;
+					return rightHeight + 1;
 				}
 			}
 		}
@@ -138,19 +138,19 @@ namespace Sydazo.Algorithms
 		/// </summary>
 		private AvlTreeNode SingleRightRotation()
 		{
-			AvlTreeNode lq;
+			AvlTreeNode newRoot;
 
 			// The left child becomes the subtree root. Both balances are reset to Even, which
 			// holds for the left-left case after an insertion.
-			lq = (AvlTreeNode)Left;
-			lq.myLonger = AvlTreeNode.Balance.Even;
+			newRoot = Left;
+			newRoot.myLonger = AvlTreeNode.Balance.Even;
 			myLonger = AvlTreeNode.Balance.Even;
 			// The left child's right subtree keeps its values between the two nodes, so it moves
 			// to become this node's left.
-			myLeft = lq.Right;
-			lq.myRight = this;
+			myLeft = newRoot.Right;
+			newRoot.myRight = this;
 
-			return lq;
+			return newRoot;
 		}
 
 		/// <summary>
@@ -158,15 +158,15 @@ namespace Sydazo.Algorithms
 		/// </summary>
 		private AvlTreeNode SingleLeftRotation()
 		{
-			AvlTreeNode lq;
+			AvlTreeNode newRoot;
 
-			lq = (AvlTreeNode)Right;
-			lq.myLonger = AvlTreeNode.Balance.Even;
+			newRoot = Right;
+			newRoot.myLonger = AvlTreeNode.Balance.Even;
 			myLonger = AvlTreeNode.Balance.Even;
-			myRight = lq.Left;
-			lq.myLeft = this;
+			myRight = newRoot.Left;
+			newRoot.myLeft = this;
 
-			return lq;
+			return newRoot;
 		}
 
 		/// <summary>
@@ -174,42 +174,42 @@ namespace Sydazo.Algorithms
 		/// </summary>
 		private AvlTreeNode DoubleRightRotation()
 		{
-			AvlTreeNode lp, lq, lr;
+			AvlTreeNode newRoot, newLeft, newRight;
 
 			// Three new nodes stand in for the grandchild, the child and this node, because Value
 			// cannot be reassigned. The caller must relink the returned node through replace.
-			lp = new AvlTreeNode(Left.Right.Value);
-			lq = new AvlTreeNode(Left.Value);
-			lr = new AvlTreeNode(Value);
+			newRoot = new AvlTreeNode(Left.Right.Value);
+			newLeft = new AvlTreeNode(Left.Value);
+			newRight = new AvlTreeNode(Value);
 
-			lp.myLeft = lq;
-			lp.myRight = lr;
+			newRoot.myLeft = newLeft;
+			newRoot.myRight = newRight;
 
-			lq.myLeft = Left.Left;
-			lq.myRight = Left.Right.Left;
+			newLeft.myLeft = Left.Left;
+			newLeft.myRight = Left.Right.Left;
 
-			lr.myLeft = Left.Right.Right;
-			lr.myRight = Right;
+			newRight.myLeft = Left.Right.Right;
+			newRight.myRight = Right;
 
-			lp.myLonger = AvlTreeNode.Balance.Even;
+			newRoot.myLonger = AvlTreeNode.Balance.Even;
 
 			// The grandchild's old lean decides which side lost height. For example, a left lean
-			// leaves the old root (lr) one short on its left side, so lr leans Right.
+			// leaves the old root (newRight) one short on its left side, so newRight leans Right.
 			switch(Left.Right.myLonger) {
 				case AvlTreeNode.Balance.Left:
-					lr.myLonger = AvlTreeNode.Balance.Right;
-					lq.myLonger = AvlTreeNode.Balance.Even;
+					newRight.myLonger = AvlTreeNode.Balance.Right;
+					newLeft.myLonger = AvlTreeNode.Balance.Even;
 					break;
 				case AvlTreeNode.Balance.Right:
-					lr.myLonger = AvlTreeNode.Balance.Even;
-					lq.myLonger = AvlTreeNode.Balance.Left;
+					newRight.myLonger = AvlTreeNode.Balance.Even;
+					newLeft.myLonger = AvlTreeNode.Balance.Left;
 					break;
 				case AvlTreeNode.Balance.Even:
-					lr.myLonger = AvlTreeNode.Balance.Even;
-					lq.myLonger = AvlTreeNode.Balance.Even;
+					newRight.myLonger = AvlTreeNode.Balance.Even;
+					newLeft.myLonger = AvlTreeNode.Balance.Even;
 					break;
 			}
-			return lp;
+			return newRoot;
 		}
 
 		/// <summary>
@@ -217,37 +217,37 @@ namespace Sydazo.Algorithms
 		/// </summary>
 		private AvlTreeNode DoubleLeftRotation()
 		{
-			AvlTreeNode lp, lq, lr;
+			AvlTreeNode newRoot, newLeft, newRight;
 
 			// This mirrors DoubleRightRotation, with the right child and its left grandchild as
 			// the pivot pair.
-			lp = new AvlTreeNode(Right.Left.Value);
-			lq = new AvlTreeNode(Value);
-			lr = new AvlTreeNode(Right.Value);
-			lp.myLeft = lq;
-			lp.myRight = lr;
-			lq.myLeft = Left;
-			lq.myRight = Right.Left.Left;
-			lr.myLeft = Right.Left.Right;
-			lr.myRight = Right.Right;
-			lp.myLonger = AvlTreeNode.Balance.Even;
+			newRoot = new AvlTreeNode(Right.Left.Value);
+			newLeft = new AvlTreeNode(Value);
+			newRight = new AvlTreeNode(Right.Value);
+			newRoot.myLeft = newLeft;
+			newRoot.myRight = newRight;
+			newLeft.myLeft = Left;
+			newLeft.myRight = Right.Left.Left;
+			newRight.myLeft = Right.Left.Right;
+			newRight.myRight = Right.Right;
+			newRoot.myLonger = AvlTreeNode.Balance.Even;
 
 			switch(Right.Left.myLonger) {
 				case AvlTreeNode.Balance.Right:
-					lq.myLonger = AvlTreeNode.Balance.Left;
-					lr.myLonger = AvlTreeNode.Balance.Even;
+					newLeft.myLonger = AvlTreeNode.Balance.Left;
+					newRight.myLonger = AvlTreeNode.Balance.Even;
 					break;
 				case AvlTreeNode.Balance.Left:
-					lq.myLonger = AvlTreeNode.Balance.Even;
-					lr.myLonger = AvlTreeNode.Balance.Right;
+					newLeft.myLonger = AvlTreeNode.Balance.Even;
+					newRight.myLonger = AvlTreeNode.Balance.Right;
 					break;
 				case AvlTreeNode.Balance.Even:
-					lr.myLonger = AvlTreeNode.Balance.Even;
-					lq.myLonger = AvlTreeNode.Balance.Even;
+					newRight.myLonger = AvlTreeNode.Balance.Even;
+					newLeft.myLonger = AvlTreeNode.Balance.Even;
 					break;
 			}
 
-			return lp;
+			return newRoot;
 		}
 
 		/// <summary>
@@ -258,35 +258,35 @@ namespace Sydazo.Algorithms
 		/// </returns>
 		private AvlTreeNode DoubleRightRotationOld()
 		{
-			AvlTreeNode lp, lq;
-			lp = Left;
-			myLeft = lp.Right.Right;
+			AvlTreeNode child, newRoot;
+			child = Left;
+			myLeft = child.Right.Right;
 
-			((AvlTreeNode)lp.myRight).myRight = this;
-			lq = lp.Right;
-			lp.myRight = lq.Left;
-			lq.myLeft = lp;
+			((AvlTreeNode)child.myRight).myRight = this;
+			newRoot = child.Right;
+			child.myRight = newRoot.Left;
+			newRoot.myLeft = child;
 
-			switch(lq.myLonger) {
+			switch(newRoot.myLonger) {
 
 				case AvlTreeNode.Balance.Left:
-					lq.Right.myLonger = AvlTreeNode.Balance.Right;
-					lq.Left.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Right;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Even;
 					break;
 
 				case AvlTreeNode.Balance.Right:
-					lq.Right.myLonger = AvlTreeNode.Balance.Even;
-					lq.Left.myLonger = AvlTreeNode.Balance.Left;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Left;
 					break;
 
 				case AvlTreeNode.Balance.Even:
-					lq.Right.myLonger = AvlTreeNode.Balance.Even;
-					lq.Left.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Even;
 					break;
 
 			}
-			lq.myLonger=AvlTreeNode.Balance.Even;
-			return lq;
+			newRoot.myLonger=AvlTreeNode.Balance.Even;
+			return newRoot;
 		}
 
 		/// <summary>
@@ -297,35 +297,35 @@ namespace Sydazo.Algorithms
 		/// </returns>
 		private AvlTreeNode DoubleLeftRotationOld()
 		{
-			AvlTreeNode lp, lq;
-			lp = Right;
-			myRight = lp.Left.Left;
+			AvlTreeNode child, newRoot;
+			child = Right;
+			myRight = child.Left.Left;
 
-			((AvlTreeNode)lp.myLeft).myLeft = this;
-			lq = lp.Left;
-			lp.myLeft = lq.Right;
-			lq.myRight = lp;
+			((AvlTreeNode)child.myLeft).myLeft = this;
+			newRoot = child.Left;
+			child.myLeft = newRoot.Right;
+			newRoot.myRight = child;
 
-			switch(lq.myLonger) {
+			switch(newRoot.myLonger) {
 
 				case AvlTreeNode.Balance.Left:
-					lq.Left.myLonger = AvlTreeNode.Balance.Even;
-					lq.Right.myLonger = AvlTreeNode.Balance.Right;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Right;
 					break;
 
 				case AvlTreeNode.Balance.Right:
-					lq.Left.myLonger = AvlTreeNode.Balance.Left;
-					lq.Right.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Left;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Even;
 					break;
 
 				case AvlTreeNode.Balance.Even:
-					lq.Left.myLonger = AvlTreeNode.Balance.Even;
-					lq.Right.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Left.myLonger = AvlTreeNode.Balance.Even;
+					newRoot.Right.myLonger = AvlTreeNode.Balance.Even;
 					break;
 
 			}
-			lq.myLonger = AvlTreeNode.Balance.Even;
-			return lq;
+			newRoot.myLonger = AvlTreeNode.Balance.Even;
+			return newRoot;
 		}
 
 		/// <summary>

@@ -94,7 +94,7 @@ namespace Sydazo.Algorithms
 		/// </returns>
 		public bool Delete(int val)
 		{
-			BinarySearchTreeNode lp, lq;
+			BinarySearchTreeNode parent, node;
 
 			if(Value != RootValue) {
 				throw new InvalidOperationException("値を指定して削除できるのは根だけです");
@@ -105,34 +105,34 @@ namespace Sydazo.Algorithms
 				return false;
 			}
 
-			lp = this;
-			lq = (BinarySearchTreeNode)myRight;
+			parent = this;
+			node = (BinarySearchTreeNode)myRight;
 
-			while(lq != null) {
+			while(node != null) {
 
-				if(lq.Value == val) {
-					// The parent link that pointed to lq is redirected to whatever lq.Delete
+				if(node.Value == val) {
+					// The parent link that pointed to node is redirected to whatever node.Delete
 					// returns, which may be null.
-					if(lq == lp.myLeft) {
-						lp.myLeft = (BinarySearchTreeNode)lq.Delete();
+					if(node == parent.myLeft) {
+						parent.myLeft = (BinarySearchTreeNode)node.Delete();
 					} else {
-						lp.myRight = (BinarySearchTreeNode)lq.Delete();
+						parent.myRight = (BinarySearchTreeNode)node.Delete();
 					}
 					return true;
 
 				}
 
-				if(lq.Value < val) {
-					if(lq.myRight != null) {
-						lp = lq;
-						lq = (BinarySearchTreeNode)lq.myRight;
+				if(node.Value < val) {
+					if(node.myRight != null) {
+						parent = node;
+						node = (BinarySearchTreeNode)node.myRight;
 					} else {
 						return false;
 					}
 				} else {
-					if(lq.myLeft != null) {
-						lp = lq;
-						lq = (BinarySearchTreeNode)lq.myLeft;
+					if(node.myLeft != null) {
+						parent = node;
+						node = (BinarySearchTreeNode)node.myLeft;
 					} else {
 						return false;
 					}
@@ -149,32 +149,32 @@ namespace Sydazo.Algorithms
 		/// </returns>
 		public override BinaryTreeNodeBase Delete()
 		{
-			BinaryTreeNodeBase lp, lq;
-			lp = null;
+			BinaryTreeNodeBase replacement, parent;
+			replacement = null;
 
 			if(Left == null && Right == null) {
-				lp = null;
+				replacement = null;
 			} else if(Left != null && Right == null) {
-				lp = Left;
+				replacement = Left;
 			} else if(Left == null && Right != null) {
-				lp = Right;
+				replacement = Right;
 			} else if(Left.Right == null) {
-				lp = Left;
-				lp.Right = Right;
+				replacement = Left;
+				replacement.Right = Right;
 			} else {
-				lq = this;
-				lp = Left;
+				parent = this;
+				replacement = Left;
 				// Otherwise the predecessor is the rightmost node of the left subtree. Its left
 				// subtree moves up into its old slot before it takes this node's children.
-				while(lp.Right != null) {
-					lq = lp;
-					lp = lp.Right;
+				while(replacement.Right != null) {
+					parent = replacement;
+					replacement = replacement.Right;
 				}
-				lq.Right = lp.Left;
-				lp.Left = Left;
-				lp.Right = Right;
+				parent.Right = replacement.Left;
+				replacement.Left = Left;
+				replacement.Right = Right;
 			}
-			return lp;
+			return replacement;
 		}
 	}
 }

@@ -47,25 +47,25 @@ namespace Sydazo.Algorithms
 		{
 			get
 			{
-				int lq, lp;
+				int rightHeight, leftHeight;
 
-				lp = 0;
-				lq = 0;
+				leftHeight = 0;
+				rightHeight = 0;
 
 				// A leaf has height 1 and an absent child counts as 0, so a root with one leaf
 				// child has height 2.
 				if(Left != null) {
-					lp = Left.Height;
+					leftHeight = Left.Height;
 				}
 
 				if(Right != null) {
-					lq = Right.Height;
+					rightHeight = Right.Height;
 				}
 
-				if(lp > lq) {
-					return lp + 1;
+				if(leftHeight > rightHeight) {
+					return leftHeight + 1;
 				} else {
-					return lq + 1;
+					return rightHeight + 1;
 				}
 			}
 		}

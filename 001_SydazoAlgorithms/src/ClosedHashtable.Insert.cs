@@ -12,34 +12,34 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp1, lp;
+			int hash, start, index;
 			int free = -1;
 
-			lp2 = Math.Abs(myHashFunction(s));
-			lp1 = lp2 % myTableSize;
-			lp = lp1;
+			hash = Math.Abs(myHashFunction(s));
+			start = hash % myTableSize;
+			index = start;
 			// The word takes the first free cell, but the probe goes on to an Empty cell so that
 			// a word already stored past a Deleted cell is found.
 			do {
-				if(myHashtable[lp].CellState == CellState.Occupied) {
-					if(myHashtable[lp].Word == s) {
+				if(myHashtable[index].CellState == CellState.Occupied) {
+					if(myHashtable[index].Word == s) {
 						return false;
 					}
 				} else {
 					if(free < 0) {
-						free = lp;
+						free = index;
 					}
-					if(myHashtable[lp].CellState == CellState.Empty) {
+					if(myHashtable[index].CellState == CellState.Empty) {
 						break;
 					}
 				}
-				lp = (lp + 1) % myTableSize;
-			} while(lp != lp1);
+				index = (index + 1) % myTableSize;
+			} while(index != start);
 
 			if(free < 0) {
 				return false;
 			}
-			myHashtable[free] = new Cell(CellState.Occupied, s, lp2);
+			myHashtable[free] = new Cell(CellState.Occupied, s, hash);
 			return true;
 		}
 	}

@@ -106,26 +106,26 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp1, lp;
+			int hash, start, index;
 
 			// The hash is made non-negative, as in OpenHashtable, so the start index is in the table.
-			lp2 = Math.Abs(myHashFunction(s));
-			lp1 = lp2 % myTableSize;
-			lp = lp1;
+			hash = Math.Abs(myHashFunction(s));
+			start = hash % myTableSize;
+			index = start;
 			// The do-while visits every cell at most once, wrapping from the end to index 0, and
 			// stops back at the start.
 			do {
 				// The scan stops at the first cell holding s, whatever its state. If that cell is
 				// already Deleted, the result is false.
-				if(myHashtable[lp].Word == s) {
-					if(myHashtable[lp].CellState == CellState.Occupied) {
-						myHashtable[lp].CellState = CellState.Deleted;
+				if(myHashtable[index].Word == s) {
+					if(myHashtable[index].CellState == CellState.Occupied) {
+						myHashtable[index].CellState = CellState.Deleted;
 						return true;
 					}
 					return false;
 				}
-				lp = (lp + 1) % myTableSize;
-			} while(lp != lp1);
+				index = (index + 1) % myTableSize;
+			} while(index != start);
 
 			return false;
 		}
@@ -153,27 +153,27 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp1, lp;
+			int hash, start, index;
 
-			lp2 = Math.Abs(myHashFunction(s));
-			lp1 = lp2 % myTableSize;
-			lp = lp1;
+			hash = Math.Abs(myHashFunction(s));
+			start = hash % myTableSize;
+			index = start;
 			while(true) {
 
 				// An Empty cell ends the probe, because an inserted word would have taken the
 				// first free cell. Deleted cells are passed over so that later words stay
 				// reachable.
-				switch(myHashtable[lp].CellState) {
+				switch(myHashtable[index].CellState) {
 					case CellState.Empty:
 						return false;
 					case CellState.Occupied:
-						if(myHashtable[lp].Word == s) {
+						if(myHashtable[index].Word == s) {
 							return true;
 						}
 						break;
 				}
-				lp = (lp + 1) % myTableSize;
-				if(lp == lp1) {
+				index = (index + 1) % myTableSize;
+				if(index == start) {
 					return false;
 				}
 			}

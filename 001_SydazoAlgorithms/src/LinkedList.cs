@@ -124,11 +124,11 @@ namespace Sydazo.Algorithms
 			if(myNext == null) {
 				myNext = l;
 			} else {
-				LinkedList lq = myNext;
+				LinkedList oldNext = myNext;
 				myNext = l;
 				// Only l's own next link is overwritten, so any nodes that already followed l are
 				// dropped.
-				l.myNext = lq;
+				l.myNext = oldNext;
 			}
 		}
 

@@ -52,38 +52,38 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp;
+			int hash, index;
 			// Math.Abs throws OverflowException on Int32.MinValue, so a hash function must never
 			// return that value.
-			lp2 = Math.Abs(myHashFunction(s));
-			lp = lp2 % myBucketsSize;
+			hash = Math.Abs(myHashFunction(s));
+			index = hash % myBucketsSize;
 
-			myLastAccessBucketIndex = lp;
+			myLastAccessBucketIndex = index;
 			// An empty bucket stores the string as the head of a new chain.
-			if(myBuckets[lp] == null) {
-				myBuckets[lp] = new LinkedList(s);
-				myLastAccessElement = myBuckets[lp];
+			if(myBuckets[index] == null) {
+				myBuckets[index] = new LinkedList(s);
+				myLastAccessElement = myBuckets[index];
 				return true;
-			} else if(myBuckets[lp].Item == s) {
-				myLastAccessElement = myBuckets[lp];
+			} else if(myBuckets[index].Item == s) {
+				myLastAccessElement = myBuckets[index];
 				return false;
 			}
 
-			LinkedList lq, lr;
-			lq = myBuckets[lp];
-			lr = lq.Next;
-			while(lr != null) {
-				if(lr.Item == s) {
-					myLastAccessElement = lr;
+			LinkedList previous, node;
+			previous = myBuckets[index];
+			node = previous.Next;
+			while(node != null) {
+				if(node.Item == s) {
+					myLastAccessElement = node;
 					return false;
 				}
-				lq = lr;
-				lr = lr.Next;
+				previous = node;
+				node = node.Next;
 			}
 
-			// New strings go at the end of the chain. lq is the last node once the loop finishes.
-			lq.Insert(new LinkedList(s));
-			myLastAccessElement = lq.Next;
+			// New strings go at the end of the chain. previous is the last node once the loop finishes.
+			previous.Insert(new LinkedList(s));
+			myLastAccessElement = previous.Next;
 			return true;
 		}
 		
@@ -96,34 +96,34 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp;
-			lp2 = Math.Abs(myHashFunction(s));
-			lp = lp2 % myBucketsSize;
+			int hash, index;
+			hash = Math.Abs(myHashFunction(s));
+			index = hash % myBucketsSize;
 
-			myLastAccessBucketIndex = lp;
-			if(myBuckets[lp] == null) {
+			myLastAccessBucketIndex = index;
+			if(myBuckets[index] == null) {
 				return false;
 			}
 			
-			if(myBuckets[lp].Item == s) {
+			if(myBuckets[index].Item == s) {
 				// Removing the head only moves the bucket to the next node. LastAccessElement is
 				// not updated here.
-				myBuckets[lp] = myBuckets[lp].Next;
+				myBuckets[index] = myBuckets[index].Next;
 				return true;
 			}
 
-			LinkedList lq, lr;
-			lq = myBuckets[lp];
-			lr = lq.Next;
+			LinkedList previous, node;
+			previous = myBuckets[index];
+			node = previous.Next;
 
-			while(lr != null) {
-				if(lr.Item == s) {
-					// lq.Delete() unlinks the node after lq, which is lr, the match.
-					lq.Delete();
+			while(node != null) {
+				if(node.Item == s) {
+					// previous.Delete() unlinks the node after previous, which is the match.
+					previous.Delete();
 					return true;
 				}
-				lq = lr;
-				lr = lr.Next;
+				previous = node;
+				node = node.Next;
 			}
 	
 			return false;
@@ -135,14 +135,14 @@ namespace Sydazo.Algorithms
 				throw new ArgumentNullException();
 			}
 
-			int lp2, lp;
-			lp2 = Math.Abs(myHashFunction(s));
-			lp = lp2 % myBucketsSize;
+			int hash, index;
+			hash = Math.Abs(myHashFunction(s));
+			index = hash % myBucketsSize;
 
-			myLastAccessBucketIndex = lp;
-			for(LinkedList lq = myBuckets[lp]; lq != null; lq = lq.Next) {
-				if(lq.Item == s) {
-					myLastAccessElement = lq;
+			myLastAccessBucketIndex = index;
+			for(LinkedList node = myBuckets[index]; node != null; node = node.Next) {
+				if(node.Item == s) {
+					myLastAccessElement = node;
 					return true;
 				}
 			}
@@ -246,7 +246,7 @@ namespace Sydazo.Algorithms
 			myBucketsSize = bucketSize;
 			// No element has been accessed yet, so LastAccessElement stays null until the first
 			// operation.
-			myLastAccessBucketIndex = -1;
+			myLastAccessBucketIndex = myInvalidBucketIndex;
 		}
 	}
 }
