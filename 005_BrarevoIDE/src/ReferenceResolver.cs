@@ -16,18 +16,18 @@ namespace Brarevo.IDE
 			//
 			if (args.Length < 2)
 				return;
-			StringCollection myArgParams = new StringCollection();
+			StringCollection referenceNames = new StringCollection();
 			
 			int i;
 			// Starting at 1 skips the program path.
 			for (i=1; i<args.Length; i++)
 			{
-				myArgParams.Add(args[i]);
+				referenceNames.Add(args[i]);
 			}
 
-			string ncPath = args[0];
+			string assemblyPath = args[0];
 
-			AssemblyName asmName = AssemblyName.GetAssemblyName(ncPath);
+			AssemblyName asmName = AssemblyName.GetAssemblyName(assemblyPath);
 			// Loading the program runs no code but needs its own dependencies resolvable only when
 			// they are touched; a bad path throws here.
 			Assembly asm = System.Reflection.Assembly.Load(asmName);
@@ -38,9 +38,9 @@ namespace Brarevo.IDE
 				// Matching is by simple name only and case-sensitive, so version, culture and key
 				// of the reference are ignored; a listed name the program does not reference is
 				// never copied.
-				if (myArgParams.Contains(assemblyName.Name))
+				if (referenceNames.Contains(assemblyName.Name))
 				{
-					myInstallAssembly(assemblyName.Name, Path.GetDirectoryName(ncPath)+Path.DirectorySeparatorChar);
+					myInstallAssembly(assemblyName.Name, Path.GetDirectoryName(assemblyPath)+Path.DirectorySeparatorChar);
 				}
 			}
 		}
