@@ -24,7 +24,7 @@ namespace Editor {
 		/// <summary>
 		/// Returns a new Selection ordered so First precedes Last; this one keeps its direction.
 		/// </summary>
-		public Selection CreateRegurated() {
+		public Selection CreateRegulated() {
 			if (myIsLastPrecedeFirst()) {
 				return new Selection(myDoc, myLast, myFirst);
 			} else {
@@ -99,9 +99,9 @@ namespace Editor {
 			int lineBeginning = line.Offset;
 			int lineEnd = line.Length + line.Offset;
 			
-			Selection regurated = this.CreateRegurated();
-			if (regurated.FirstOffset <= lineBeginning
-				&& lineEnd <= regurated.LastOffset) {
+			Selection regulated = this.CreateRegulated();
+			if (regulated.FirstOffset <= lineBeginning
+				&& lineEnd <= regulated.LastOffset) {
 				return true;
 			} else {
 				return false;
@@ -113,10 +113,10 @@ namespace Editor {
 		/// </summary>
 		public bool IntersectsWith(int lineNumber) {
 			// Compares line numbers only, so touching any column of lineNumber counts.
-			Selection regurated = this.CreateRegurated();
+			Selection regulated = this.CreateRegulated();
 
-			if (regurated.FirstPosition.LineNumber <= lineNumber) {
-				if (lineNumber <= regurated.LastPosition.LineNumber) {
+			if (regulated.FirstPosition.LineNumber <= lineNumber) {
+				if (lineNumber <= regulated.LastPosition.LineNumber) {
 					return true;
 				}
 			}

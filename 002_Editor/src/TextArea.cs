@@ -645,7 +645,7 @@ namespace Editor
     private HighlightCollection myGetSelectionHighlights () {
       HighlightCollection hc=new HighlightCollection();
 
-      Selection selection=mySelection.CreateRegurated();
+      Selection selection=mySelection.CreateRegulated();
 
       if(selection.IsEmpty){
         return hc;
@@ -858,7 +858,7 @@ namespace Editor
 			set {
 				// The old selection is stored in normalized form before it is replaced.
 				// OnSelectionChanged uses it to repaint only what differs.
-				this.myLastSelection=mySelection.CreateRegurated();
+				this.myLastSelection=mySelection.CreateRegulated();
 				this.mySelection=value;
         this.OnSelectionChanged();
 			}
@@ -897,13 +897,13 @@ namespace Editor
 			// repainted.
 			if(!myLastSelection.IsEmpty) {
 				if(mySelection.IsEmpty) {
-					Selection lastSelection=myLastSelection.CreateRegurated();
+					Selection lastSelection=myLastSelection.CreateRegulated();
 					Rectangle r=this.myGetRectangleFromSelection(lastSelection);
 					this.myInvalidate(r);
 				}
 				else {
-					Selection lastSelection=myLastSelection.CreateRegurated();
-					Selection selection=mySelection.CreateRegurated();
+					Selection lastSelection=myLastSelection.CreateRegulated();
+					Selection selection=mySelection.CreateRegulated();
 					int firstOffsetChanged=lastSelection.FirstOffset;
 					int currentFirstOffset=selection.FirstOffset;
 					int lastOffsetChanged=lastSelection.LastOffset;
@@ -929,7 +929,7 @@ namespace Editor
 				}
 			}
 			else {
-				Selection selection=mySelection.CreateRegurated();
+				Selection selection=mySelection.CreateRegulated();
 				Rectangle r=this.myGetRectangleFromSelection(selection);
 				this.myInvalidate(r);
 			}
@@ -1040,7 +1040,7 @@ namespace Editor
       if(mySelection.IsEmpty){
         return;
       }
-			Selection regSelection=mySelection.CreateRegurated();
+			Selection regSelection=mySelection.CreateRegulated();
 			// The selection is cleared and the caret moved to the start of the range before the
 			// text is removed, so both refer to a valid position once the text is gone.
 			Selection=new Selection(myDocument);
@@ -1203,7 +1203,7 @@ namespace Editor
       }
 
       // The selection always runs from the drag anchor to the caret and may run backwards.
-      // Consumers normalize it with CreateRegurated.
+      // Consumers normalize it with CreateRegulated.
       this.Selection=new Selection (myDocument,myMouseSelectionStart,
         myCaret.Position) ;
     }
