@@ -13,7 +13,7 @@ namespace Editor {
 		private const int myNonSelected = -1;
 		
 		public Selection(Document doc)
-			: this(doc, new LogicalPosition(-1, -1), new LogicalPosition(-1, -1)) {}
+			: this(doc, new LogicalPosition(myNonSelected, myNonSelected), new LogicalPosition(myNonSelected, myNonSelected)) {}
 		/// <param name="first">first と Last を入れ替えたりしない。</param>
 		public Selection(Document doc, LogicalPosition first, LogicalPosition last) {
 			myDoc = doc;
@@ -129,10 +129,10 @@ namespace Editor {
 		/// </summary>
 		public bool IsEmpty {
 			get {
-				return myFirst.LineNumber == -1
-					|| myFirst.Column == -1
-					|| myLast.LineNumber == -1
-					|| myLast.Column == -1 
+				return myFirst.LineNumber == myNonSelected
+					|| myFirst.Column == myNonSelected
+					|| myLast.LineNumber == myNonSelected
+					|| myLast.Column == myNonSelected 
 					|| (myFirst.LineNumber == myLast.LineNumber
 					    && myFirst.Column == myLast.Column);
 			}
