@@ -55,8 +55,8 @@ namespace Editor {
 			// fire for these first settings.
 			AdjustScrollBars();
 			// EventHandlerの登録
-			this.MouseWheel +=new MouseEventHandler(TextEditor_MouseWheel);
-			this.Resize += new EventHandler(TextEditor_Resize);
+			this.MouseWheel +=new MouseEventHandler(TextView_MouseWheel);
+			this.Resize += new EventHandler(TextView_Resize);
 
 			vScrollBar.ValueChanged += new EventHandler(vScrollBar_ValueChanged);
 			hScrollBar.ValueChanged += new EventHandler(hScrollBar_ValueChanged);
@@ -835,7 +835,7 @@ namespace Editor {
 		}
 
 		
-		private void TextEditor_MouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void TextView_MouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			// マウスのホイールを使ってスクロール
 
@@ -854,7 +854,7 @@ namespace Editor {
 
 		}
 
-		private void TextEditor_Resize(object sender, System.EventArgs e)
+		private void TextView_Resize(object sender, System.EventArgs e)
 		{
 			LocateControls();
 			AdjustScrollBars();
