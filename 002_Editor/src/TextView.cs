@@ -572,11 +572,11 @@ namespace Editor {
 			// to.
 			if( FileName == null || FileName == string.Empty ) return;
 
-			int LineHeight = this.myTextArea.LineHeight;
+			int lineHeight = this.myTextArea.LineHeight;
 			// Clicks below the last line are ignored; for example, with 10 lines of 16 pixels
 			// anything past y=160 does nothing.
-			int c = LineHeight*Lines.Length;
-			if( c < e.Y ) return;
+			int bottom = lineHeight*Lines.Length;
+			if( bottom < e.Y ) return;
 
 			if( myBPM != null && myBPM.Breakpoints != null )
 			{
@@ -624,9 +624,9 @@ namespace Editor {
 			Graphics g = e.Graphics;
 
 			g.Clear(myPanelIcon.BackColor);
-			int i=1;
-			int size = myTextArea.LineHeight - i*2;
-			Rectangle r = new Rectangle(i+2,0,size,size);
+			int padding=1;
+			int size = myTextArea.LineHeight - padding*2;
+			Rectangle r = new Rectangle(padding+2,0,size,size);
 
 			if( this.myBPM != null && myBPM.Breakpoints != null )
 			{
@@ -639,9 +639,9 @@ namespace Editor {
 					{
 						LogicalPosition lp = new LogicalPosition(bp.Position.LineNumber,0);
 
-						// Offsets by i (1 pixel) so the LineHeight-2 icon sits centred vertically
+						// Offsets by padding (1 pixel) so the LineHeight-2 icon sits centred vertically
 						// inside its line.
-						r.Y = (int)myTextArea.LogicalPositionToPoint(lp).Y+i;
+						r.Y = (int)myTextArea.LogicalPositionToPoint(lp).Y+padding;
 						if( bp.Enabled )
 						{
 							if(bp.Valid)
@@ -844,9 +844,9 @@ namespace Editor {
 				return;
 
 			// Each notch moves four lines; a positive delta (wheel up) decreases the value.
-			int tmp = vScrollBar.Value + vScrollBar.SmallChange * -(e.Delta/myWheelDelta) *4;
+			int newValue = vScrollBar.Value + vScrollBar.SmallChange * -(e.Delta/myWheelDelta) *4;
 
-			int min = Math.Max(vScrollBar.Minimum,tmp);
+			int min = Math.Max(vScrollBar.Minimum,newValue);
 			// Keeps the last page from scrolling past the end: maximum minus one page of pixels,
 			// plus 1.
 			int max = Math.Min(vScrollBar.Maximum,vScrollBar.Maximum-myTextArea.VisibleLineCount*myTextArea.LineHeight+1);
