@@ -605,16 +605,16 @@ namespace Editor
 
 			// This span covers the whole line, columns 0 to length-1. Each highlight is clipped
 			// against it, and only the overlapping part is drawn.
-			IInputCharacters countCharacters=new Token(0,length-1);
+			IInputCharacters lineCharacters=new Token(0,length-1);
 			foreach(Highlight high in hc) {
 				string s;
 				IInputCharacters c1;
 				IInputCharacters c2=high.Chars;
-				if(countCharacters.StartColumn<c2.StartColumn) {
-					c1=countCharacters;
+				if(lineCharacters.StartColumn<c2.StartColumn) {
+					c1=lineCharacters;
 				} else {
 					c1=c2;
-					c2=countCharacters;
+					c2=lineCharacters;
 				}
 				// The two spans overlap only when the earlier one ends at or after the start of
 				// the later one. For example, with a line spanning 0..9 and a highlight spanning
@@ -836,8 +836,8 @@ namespace Editor
     }
     private Rectangle myGetRectangleFromLineNumber(int startLineNumber,int length) {
       LogicalPosition pos=new LogicalPosition(startLineNumber,0);
-      int line=(int)this.LogicalPositionToPoint(pos).Y;//Pointで位置を求めているので
-      Rectangle rect=new Rectangle(0,line,this.ClientSize.Width,
+      int top=(int)this.LogicalPositionToPoint(pos).Y;//Pointで位置を求めているので
+      Rectangle rect=new Rectangle(0,top,this.ClientSize.Width,
         this.LineHeight*length);
       return rect;
     }
@@ -904,11 +904,11 @@ namespace Editor
 				else {
 					Selection lastSelection=myLastSelection.CreateRegulated();
 					Selection selection=mySelection.CreateRegulated();
-					int firstOffsetChanged=lastSelection.FirstOffset;
+					int lastFirstOffset=lastSelection.FirstOffset;
 					int currentFirstOffset=selection.FirstOffset;
-					int lastOffsetChanged=lastSelection.LastOffset;
+					int lastLastOffset=lastSelection.LastOffset;
 					int currentLastOffset=selection.LastOffset;
-					if(firstOffsetChanged!=currentFirstOffset) {
+					if(lastFirstOffset!=currentFirstOffset) {
 						int lastStart=lastSelection.FirstPosition.LineNumber;
 						int currentStart=selection.FirstPosition.LineNumber;
 						int startLine=Math.Min(lastStart,currentStart);
@@ -918,7 +918,7 @@ namespace Editor
 						Rectangle r=this.myGetRectangleFromLineNumber(startLine,length);
 						this.myInvalidate(r);
 					}
-					if(lastOffsetChanged!=currentLastOffset) {
+					if(lastLastOffset!=currentLastOffset) {
 						int lastEnd=lastSelection.LastPosition.LineNumber;
 						int currentEnd=selection.LastPosition.LineNumber;
 						int startLine=Math.Min(lastEnd,currentEnd);
@@ -963,9 +963,9 @@ namespace Editor
       OnCaretPositionChanged();
       this.myTimer.Start();
     }
-    ArrayList list=new ArrayList();
+    ArrayList myFocusEvents=new ArrayList();
 		private void TextArea_GotFocus(object sender,EventArgs e) {
-      list.Add(e);
+      myFocusEvents.Add(e);
 			myTimer.Enabled=true;
       this.myIsCaretShouldDisplay=true;
 		}
