@@ -492,7 +492,7 @@ namespace Editor
 			switch (msg)
 			{
 				case WM_IME_COMPOSITION:
-					IntPtr pData = (IntPtr)m.LParam;
+					IntPtr pData = m.LParam;
 					int i = pData.ToInt32();
 					// Only a finished composition, with the result-string flag set, is inserted
 					// here. Compositions still in progress go to the default handling.
@@ -1188,7 +1188,7 @@ namespace Editor
 				return;
 			}
       // The caret has not moved, so the selection is left as it is and nothing is repainted.
-      if(((ValueType)myCaret.Position).Equals(newP)){
+      if(myCaret.Position.Equals(newP)){
 				return;
       }
       Point screenP=this.PointToScreen(p);
