@@ -175,8 +175,7 @@ namespace Editor
         height=myGetStringSizeWithoutConsideringSpaces(g," ").Height;
       }
       // The height is truncated, so rows are stacked at a whole-pixel pitch.
-      int lineHeight=(int)height;
-      return lineHeight;
+      return (int)height;
     }
 
     public override Font Font {
@@ -244,13 +243,11 @@ namespace Editor
 		{
 			get
 			{
-				string s=new String(' ',1);
-				float width=this.myGetStringWidth(s);
+				float width=this.myGetStringWidth(new String(' ',1));
 				// Each column is counted as two space widths, so the width also covers characters
 				// drawn twice as wide as a space. For example, a space width of 6 and a longest
 				// line of 40 columns give 2*6*40 = 480.
-				float allWidth=2 * width * this.myLongestLineColumn;
-				return (int)Math.Ceiling(allWidth);
+				return (int)Math.Ceiling(2 * width * this.myLongestLineColumn);
 			}
 		}
 
@@ -283,8 +280,7 @@ namespace Editor
     }
     public int VirtualTopLineNumber {
       get {
-        Point top=new Point(0);
-        return PointToLineNumber(top);
+        return PointToLineNumber(new Point(0));
       }
     }
 
@@ -339,9 +335,7 @@ namespace Editor
 			// Tabs are measured as myTabWidth spaces, to match the expansion done in
 			// myGetDrawString before drawing. With a tab width of 4, "\tx" is measured as "    x".
 			string replaceText=text.Replace("\t",new String(' ',myTabWidth));
-			float width=this.myGetStringSizeWithoutConsideringSpaces(g,replaceText).Width;
-
-			return width;
+			return this.myGetStringSizeWithoutConsideringSpaces(g,replaceText).Width;
 		}
 
 		private float myGetStringWidth(string text)
@@ -378,8 +372,7 @@ namespace Editor
       // VirtualTop.Y is added to turn a client Y into a document Y before dividing. For example,
       // with yPos 20, VirtualTop.Y 30 and LineHeight 15, the result is 50/15 = line 3.
       int topViewPos=(int)(yPos+this.VirtualTop.Y);
-      int lineNumber=topViewPos/this.LineHeight;
-      return lineNumber;
+      return topViewPos/this.LineHeight;
     }
 		private int XPosToColumn(int lineNumber,float xPos) {
 			// xPos is a client X, as ColumnToXPos gives; the horizontal scroll turns it into a text X.
@@ -479,27 +472,23 @@ namespace Editor
     }
     public PointF OffsetToPoint(int offset) {
 		Debug.Assert(0<=offset && offset<=myDocument.Text.Length,new IndexOutOfRangeException());
-		LogicalPosition pos=myDocument.OffsetToLogicalPosition(offset);
-		return LogicalPositionToPoint(pos);
+		return LogicalPositionToPoint(myDocument.OffsetToLogicalPosition(offset));
     }
 
 		protected override void WndProc(ref Message m)
 		{
-			int msg=m.Msg;
 			//IMM32
 			const int WM_IME_COMPOSITION=0x010F;
 			const int GCS_RESULTSTR=0x0800;
-			switch (msg)
+			switch (m.Msg)
 			{
 				case WM_IME_COMPOSITION:
-					IntPtr pData = m.LParam;
-					int i = pData.ToInt32();
+					int i = m.LParam.ToInt32();
 					// Only a finished composition, with the result-string flag set, is inserted
 					// here. Compositions still in progress go to the default handling.
 					if((i & GCS_RESULTSTR) != 0)
 					{
-						string s = myImm.GetCompositionString();
-						Insert(s);
+						Insert(myImm.GetCompositionString());
 					}
 					else
 					{
@@ -810,8 +799,7 @@ namespace Editor
           longest=Math.Max(longest,line.Length);
         }
         myLongestLineColumn=longest;
-        string s=new String(' ',longest);
-        this.myGetStringWidth(s);
+        this.myGetStringWidth(new String(' ',longest));
         if(myHighlightManager!=null){
           this.myHighlightManager.Parse(myDocument);
         }
@@ -837,21 +825,18 @@ namespace Editor
     private Rectangle myGetRectangleFromLineNumber(int startLineNumber,int length) {
       LogicalPosition pos=new LogicalPosition(startLineNumber,0);
       int top=(int)this.LogicalPositionToPoint(pos).Y;//Pointで位置を求めているので
-      Rectangle rect=new Rectangle(0,top,this.ClientSize.Width,
+      return new Rectangle(0,top,this.ClientSize.Width,
         this.LineHeight*length);
-      return rect;
     }
     private void myInvalidateLine(int lineNumber) {
-      Rectangle rect=this.myGetRectangleFromLineNumber(lineNumber,1);
-      this.myInvalidate(rect);
+      this.myInvalidate(this.myGetRectangleFromLineNumber(lineNumber,1));
     }
 
 		public void Invalidate(LogicalRange range)
 		{
 			int startLine=range.Start.LineNumber;
 			int endLine=range.End.LineNumber;
-			Rectangle r=this.myGetRectangleFromLineNumber(startLine,endLine-startLine+1);
-			this.myInvalidate(r);
+			this.myInvalidate(this.myGetRectangleFromLineNumber(startLine,endLine-startLine+1));
 		}
 
 		public Selection Selection {
@@ -898,8 +883,7 @@ namespace Editor
 			if(!myLastSelection.IsEmpty) {
 				if(mySelection.IsEmpty) {
 					Selection lastSelection=myLastSelection.CreateRegulated();
-					Rectangle r=this.myGetRectangleFromSelection(lastSelection);
-					this.myInvalidate(r);
+					this.myInvalidate(this.myGetRectangleFromSelection(lastSelection));
 				}
 				else {
 					Selection lastSelection=myLastSelection.CreateRegulated();
@@ -915,23 +899,20 @@ namespace Editor
 						// This counts the rows between the two starts, inclusive. For example,
 						// starts on lines 4 and 7 repaint 4 rows from line 4.
 						int length=Math.Abs(lastStart-currentStart)+1;
-						Rectangle r=this.myGetRectangleFromLineNumber(startLine,length);
-						this.myInvalidate(r);
+						this.myInvalidate(this.myGetRectangleFromLineNumber(startLine,length));
 					}
 					if(lastLastOffset!=currentLastOffset) {
 						int lastEnd=lastSelection.LastPosition.LineNumber;
 						int currentEnd=selection.LastPosition.LineNumber;
 						int startLine=Math.Min(lastEnd,currentEnd);
 						int length=Math.Abs(lastEnd-currentEnd)+1;
-						Rectangle r=this.myGetRectangleFromLineNumber(startLine,length);
-						this.myInvalidate(r);
+						this.myInvalidate(this.myGetRectangleFromLineNumber(startLine,length));
 					}
 				}
 			}
 			else {
 				Selection selection=mySelection.CreateRegulated();
-				Rectangle r=this.myGetRectangleFromSelection(selection);
-				this.myInvalidate(r);
+				this.myInvalidate(this.myGetRectangleFromSelection(selection));
 			}
 		}
 
@@ -1067,8 +1048,7 @@ namespace Editor
     #region Find
     /// <returns>-1 if not found</returns>
     public int Find(string toFind,int start,RichTextBoxFinds f) {
-			int startIndex=start;
-			int index=this.myDocument.IndexOf(toFind,startIndex);
+			int index=this.myDocument.IndexOf(toFind,start);
 			if(index==-1)
 			{
 				return -1;
@@ -1090,8 +1070,7 @@ namespace Editor
 		#region Methods about RTF Box
 		public Point GetPositionFromCharIndex(int index)
 		{
-			Point p=Point.Ceiling(this.OffsetToPoint(index));
-			return p;
+			return Point.Ceiling(this.OffsetToPoint(index));
 		}
 
 		public int GetCharIndexFromPosition(Point p)
@@ -1101,8 +1080,7 @@ namespace Editor
 
 		public int GetLineFromCharIndex(int index)
 		{
-			LogicalPosition pos=myDocument.OffsetToLogicalPosition(index);
-			return pos.LineNumber;
+			return myDocument.OffsetToLogicalPosition(index).LineNumber;
 		}
 		#endregion
 

@@ -306,8 +306,7 @@ namespace Editor {
 
 		public void ScrollToLine(int lineNumber,bool isCaretSync )
 		{
-			LogicalPosition lp = new LogicalPosition(lineNumber,0);
-			this.ScrollToLogicalPosition(lp,isCaretSync); //キャレットの位置に同期させるのなら、true
+			this.ScrollToLogicalPosition(new LogicalPosition(lineNumber,0),isCaretSync); //キャレットの位置に同期させるのなら、true
 		}
 
 		public void ScrollToLine(int lineNumber )
@@ -572,10 +571,9 @@ namespace Editor {
 			// to.
 			if( FileName == null || FileName == string.Empty ) return;
 
-			int lineHeight = this.myTextArea.LineHeight;
 			// Clicks below the last line are ignored; for example, with 10 lines of 16 pixels
 			// anything past y=160 does nothing.
-			int bottom = lineHeight*Lines.Length;
+			int bottom = this.myTextArea.LineHeight*Lines.Length;
 			if( bottom < e.Y ) return;
 
 			if( myBPM != null && myBPM.Breakpoints != null )
