@@ -483,10 +483,10 @@ namespace Editor
 			switch (m.Msg)
 			{
 				case WM_IME_COMPOSITION:
-					int i = m.LParam.ToInt32();
+					int flags = m.LParam.ToInt32();
 					// Only a finished composition, with the result-string flag set, is inserted
 					// here. Compositions still in progress go to the default handling.
-					if((i & GCS_RESULTSTR) != 0)
+					if((flags & GCS_RESULTSTR) != 0)
 					{
 						Insert(myImm.GetCompositionString());
 					}
