@@ -217,7 +217,7 @@ namespace SydazoIDE.Tests
 		public void CompileListsAnErrorWithItsLineAndACleanFileGetsTheReportAndAlgorithmsBesideItsExe()
 		{
 			Func<string[]> tasks = () => myField<ListView>("listView1", myField<TaskListView>("taskListView1")).Items.Cast<ListViewItem>()
-				.Select(i => ((Task)i.Tag).TastType + " " + i.SubItems[1].Text).ToArray();
+				.Select(i => ((Task)i.Tag).TaskType + " " + i.SubItems[1].Text).ToArray();
 			Action<int> level = i => myClick("warningLevelItem_Click", myField<CommandBarItemCollection>("myCompileLevelItems")[i]);
 			myOpen("Bad.cs", "class A\r\n{\r\n\tstatic void Main() { System.Console.WriteLine() }\r\n}\r\n");
 			level(4);

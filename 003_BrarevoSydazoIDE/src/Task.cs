@@ -61,9 +61,9 @@ namespace Brarevo.SydazoIDE
 		}
 
 		/// <summary>
-		/// The kind of the entry (spelled as TaskListView reads it).
+		/// The kind of the entry.
 		/// </summary>
-		public TaskType TastType
+		public TaskType TaskType
 		{
 			get { return myType; }
 		}

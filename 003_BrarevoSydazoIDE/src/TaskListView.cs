@@ -72,7 +72,7 @@ namespace Brarevo.SydazoIDE
 				// -1 shows no state icon. Indexes 0 and 1 follow the order the constructor adds
 				// the error and warning bitmaps.
 				int imageIndex = -1;
-				switch (t.TastType)
+				switch (t.TaskType)
 				{
 					case TaskType.Report:
 						imageIndex = -1;
