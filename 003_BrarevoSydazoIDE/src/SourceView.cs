@@ -42,7 +42,7 @@ namespace Brarevo.SydazoIDE
 
 			textView1.SelectionChanged += new EventHandler(textView1_SelectionChanged);
 			textView1.TextChanged += new EventHandler(textView1_TextChanged);
-			textView1.LinkClicked += new LinkClickedEventHandler(SourceView_LinkClicked);
+			textView1.LinkClicked += new LinkClickedEventHandler(textView1_LinkClicked);
 			pictureBox1.Paint += new PaintEventHandler(pictureBox1_Paint);
 			pictureBox1.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
 			textView1.VScroll += new EventHandler(textView1_VScroll);
@@ -118,7 +118,7 @@ namespace Brarevo.SydazoIDE
 				myLinkClicked(this, e);
 		}
 
-		private void SourceView_LinkClicked(object sender, LinkClickedEventArgs e)
+		private void textView1_LinkClicked(object sender, LinkClickedEventArgs e)
 		{
 			OnLinkClicked(e);
 		}
