@@ -31,12 +31,12 @@ namespace Brarevo.SydazoIDE
 			InitializeComponent();
 
 			Assembly assm = Assembly.GetExecutingAssembly();
-			Bitmap img1 = new Bitmap( assm.GetManifestResourceStream("Brarevo.SydazoIDE.icon.valid.png") );
-			Bitmap img2 = new Bitmap( assm.GetManifestResourceStream("Brarevo.SydazoIDE.icon.enabled.png") );
+			Bitmap validBitmap = new Bitmap( assm.GetManifestResourceStream("Brarevo.SydazoIDE.icon.valid.png") );
+			Bitmap enabledBitmap = new Bitmap( assm.GetManifestResourceStream("Brarevo.SydazoIDE.icon.enabled.png") );
 			// Order sets the indices used elsewhere: image 0 marks a valid breakpoint, image 1 any
 			// other.
-			imageList1.Images.Add(img1);
-			imageList1.Images.Add(img2);
+			imageList1.Images.Add(validBitmap);
+			imageList1.Images.Add(enabledBitmap);
 
 			listView.ItemCheck +=new ItemCheckEventHandler(listView_ItemCheck);
 		}

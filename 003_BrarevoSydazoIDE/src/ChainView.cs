@@ -87,7 +87,7 @@ namespace Brarevo.SydazoIDE
 			// The old node count is taken before new nodes are appended. Those old nodes are then
 			// removed from the front, so the tree is never empty during a rebuild: with 3 old
 			// nodes and 5 frames, 8 nodes exist briefly and the first 3 go.
-			int startLastNodeIndex = treeView1.Nodes.Count;
+			int oldNodeCount = treeView1.Nodes.Count;
 
 			// A null chain or one with no frames clears the tree.
 			if( myChain != null && myChain.Frames.Length != 0 )
@@ -127,7 +127,7 @@ namespace Brarevo.SydazoIDE
 				}
 
 				// 構築前のnodeを削除
-				while( startLastNodeIndex-- > 0 )
+				while( oldNodeCount-- > 0 )
 				{
 					treeView1.Nodes.RemoveAt( 0 );
 				}

@@ -59,7 +59,7 @@ namespace Brarevo.SydazoIDE
 		{
 			// Rows are keyed by symbol plus type, with case, as C# names are (sum and Sum are two
 			// rows). Two rows of one key (the i of two loops) keep the later value.
-			Hashtable oldSd = new Hashtable();
+			Hashtable oldValues = new Hashtable();
 			string pairName;
 			string value;
 			foreach (ListViewItem lvi in lv.Items)
@@ -68,18 +68,18 @@ namespace Brarevo.SydazoIDE
 				value = null;
 				pairName = lvi.SubItems[0].Text + lvi.SubItems[2].Text;
 				value = lvi.SubItems[1].Text;
-				oldSd[pairName] = value;
+				oldValues[pairName] = value;
 			}
 			// --------
 
-			string pairName_;
+			string newPairName;
 			foreach (ListViewItem lvi in newItems)
 			{
-				pairName_ = null;
-				pairName_ = lvi.SubItems[0].Text + lvi.SubItems[2].Text;
+				newPairName = null;
+				newPairName = lvi.SubItems[0].Text + lvi.SubItems[2].Text;
 				// A value turns red only when the same key existed before and its text differs.
 				// New rows keep the normal color.
-				if (oldSd.ContainsKey(pairName_) && lvi.SubItems[1].Text != (string)oldSd[pairName_])
+				if (oldValues.ContainsKey(newPairName) && lvi.SubItems[1].Text != (string)oldValues[newPairName])
 				{
 					// Without this the row style overrides the sub-item color and the red would
 					// not show.
