@@ -93,7 +93,7 @@ namespace Brarevo.SydazoIDE
 			uint index     = SendMessage(hWnd, EM_LINEINDEX, line, 0);
 			// Caret offset minus the offset of its line's first character: offset 13 on a line
 			// starting at 10 gives column 3.
-			uint column    = (((uint) start) - index);
+			uint column    = (start - index);
 			return (int) column;
 		}
 

@@ -467,8 +467,7 @@ namespace Brarevo.SydazoIDE
 					int lineNumber = textView1.GetLineFromCharIndex(index);
 					// GetLineFromCharIndex is 0-based and breakpoints are 1-based, so 0 becomes
 					// line 1. The column is always 0.
-					Breakpoint nb = new Breakpoint(myFileName, new LogicalPosition(lineNumber + 1, 0), true);
-					myBPM.Add(nb);
+					myBPM.Add(new Breakpoint(myFileName, new LogicalPosition(lineNumber + 1, 0), true));
 				}
 			}
 		}
