@@ -508,7 +508,7 @@ namespace Brarevo.SydazoIDE
             VisualizationControl v = (VisualizationControl)p.Parent;
             // SelectedIndex is -1 when nothing is selected, for example after the list has been
             // emptied. In that case, or when no debuggee is active, the picture is cleared.
-            if (myDebuggee.IsActive() && ((ComboBox)v.ComboBox).SelectedIndex != -1)
+            if (myDebuggee.IsActive() && v.ComboBox.SelectedIndex != -1)
             {
                 // The chain is disposed at the end of this block, so values read from it are
                 // converted into local objects before the block ends.
@@ -516,7 +516,7 @@ namespace Brarevo.SydazoIDE
                 {
                     // Frame 0 is the frame where execution stopped. The variable is looked up by
                     // the name shown in the combo box.
-                    Sydazo.Windows.Debugger.Value val = ch.Frames[0].FindAllVars((string)v.ComboBox.Items[((ComboBox)v.ComboBox).SelectedIndex]);
+                    Sydazo.Windows.Debugger.Value val = ch.Frames[0].FindAllVars((string)v.ComboBox.Items[v.ComboBox.SelectedIndex]);
                     if (!(val is NullValue))
                     {
                         // The debugger value is rebuilt into a real object of the matching
@@ -662,7 +662,7 @@ namespace Brarevo.SydazoIDE
             //
             // mnuBuild
             //
-            this.myCompileButton = new CommandBarButton(Images.Compile, "コンパイル(&C)", new System.EventHandler(this.menuCompile_Click), (Keys)(Keys.F4));
+            this.myCompileButton = new CommandBarButton(Images.Compile, "コンパイル(&C)", new System.EventHandler(this.menuCompile_Click), (Keys.F4));
 
             CommandBarMenu mnuBuild = myMainMenu.Items.AddMenu("ビルド(&B)");
             mnuBuild.Items.Add(myCompileButton);
@@ -1407,7 +1407,7 @@ namespace Brarevo.SydazoIDE
             if (task.Position.IsValid)
             {
                 this.myShowSourceWithCaretCommand(task.FileName, task.Position.LineNumber);
-                ((Control)this.myGetActiveTabTextView()).Focus();
+                this.myGetActiveTabTextView().Focus();
             }
         }
         #endregion
@@ -1602,7 +1602,7 @@ namespace Brarevo.SydazoIDE
         {
             CommandBarContextMenu m = (CommandBarContextMenu)sender;
             //呼び出し方法が違うだけでSourceControlが取れない場合がある。
-            TabControl c = (TabControl)((ContextMenu)m).SourceControl;
+            TabControl c = (TabControl)m.SourceControl;
             Point p = Control.MousePosition;
             c.PointToClient(p);
             TabPage t = c.SelectedTab;
@@ -2274,7 +2274,7 @@ namespace Brarevo.SydazoIDE
             // been appended.
             int prevLength = vc.ComboBox.Items.Count;
             string prevSelected;
-            if (((ComboBox)vc.ComboBox).SelectedIndex == -1)
+            if (vc.ComboBox.SelectedIndex == -1)
             {
                 // An empty string means nothing was selected. A variable can never have an empty
                 // name, so it cannot clash with a real selection.
@@ -2282,7 +2282,7 @@ namespace Brarevo.SydazoIDE
             }
             else
             {
-                prevSelected = (string)vc.ComboBox.Items[((ComboBox)vc.ComboBox).SelectedIndex];
+                prevSelected = (string)vc.ComboBox.Items[vc.ComboBox.SelectedIndex];
             }
             // BeginUpdate stops the list from being redrawn for every add and remove.
             vc.ComboBox.BeginUpdate();
@@ -2327,16 +2327,16 @@ namespace Brarevo.SydazoIDE
                 {
                     if (vc.ComboBox.Items.IndexOf(prevSelected) != -1)
                     {
-                        ((ComboBox)vc.ComboBox).SelectedIndex = vc.ComboBox.Items.IndexOf(prevSelected);
+                        vc.ComboBox.SelectedIndex = vc.ComboBox.Items.IndexOf(prevSelected);
                     }
                     else
                     {
-                        ((ComboBox)vc.ComboBox).SelectedIndex = 0;
+                        vc.ComboBox.SelectedIndex = 0;
                     }
                 }
                 else
                 {
-                    ((ComboBox)vc.ComboBox).SelectedIndex = 0;
+                    vc.ComboBox.SelectedIndex = 0;
                 }
             }
             vc.ComboBox.EndUpdate();
@@ -2771,11 +2771,11 @@ namespace Brarevo.SydazoIDE
             this.variableView2.Vars = null;
             this.variableView3.Vars = null;
             this.chainView1.Source = null;
-            ((VisualizationControl)this.arrayViewInt641).Source = null;
-            ((VisualizationControl)this.BinaryTreeView1).Source = null;
-            ((VisualizationControl)this.linkedListView1).Source = null;
-            ((VisualizationControl)this.closedHashtableView1).Source = null;
-            ((VisualizationControl)this.openHashtableView1).Source = null;
+            this.arrayViewInt641.Source = null;
+            this.BinaryTreeView1.Source = null;
+            this.linkedListView1.Source = null;
+            this.closedHashtableView1.Source = null;
+            this.openHashtableView1.Source = null;
             this.myControlSetModeCommand(SydazoMode.Edit);
         }
         #endregion Debuggeeのイベント
