@@ -2756,8 +2756,7 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void myDebuggee_Exception(System.Object sender, Debuggee.ValueEventArgs ve)
         {
-            string str = ve.Value.ToString();
-            MessageBox.Show("詳細 : " + str, "例外が発生しました");
+            MessageBox.Show("詳細 : " + ve.Value.ToString(), "例外が発生しました");
         }
         /// <summary>
         /// プログラムが正常もしくは異常終了したときのイベント・ハンドラー。<br />
@@ -2958,10 +2957,9 @@ namespace Brarevo.SydazoIDE
                                 ObjectValue i = (ObjectValue)v3;
                                 Sydazo.Algorithms.ClosedHashtable.CellState cs = Sydazo.Algorithms.ClosedHashtable.CellState.Empty;
                                 string s = v3.ToString();
-                                Type t = cs.GetType();
                                 // The cell state is parsed from the enum member name that the
                                 // debugger prints.
-                                c.CellState = (Sydazo.Algorithms.ClosedHashtable.CellState)Enum.Parse(t, s);
+                                c.CellState = (Sydazo.Algorithms.ClosedHashtable.CellState)Enum.Parse(cs.GetType(), s);
                             }
                             else if (v3.Name.EndsWith("Word"))
                             {
