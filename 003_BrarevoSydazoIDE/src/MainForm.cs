@@ -522,7 +522,7 @@ namespace Brarevo.SydazoIDE
                         // The debugger value is rebuilt into a real object of the matching
                         // algorithm type. For an unsupported type this gives null.
                         v.Source = myGetCorrectSource(val);
-                        bool textboxFocus = false;
+                        bool selectedTabActivated = false;
                         foreach (TabPage tb in this.tabControl3.TabPages)
                         {
                             // If the visualization tab that is already shown is activated by the
@@ -530,16 +530,16 @@ namespace Brarevo.SydazoIDE
                             // away while the user is using it.
                             if (this.tabControl3.SelectedTab == tb && ((VisualizationControl)this.tabControl3.SelectedTab.Controls[0]).Activated)
                             {
-                                textboxFocus = true;
+                                selectedTabActivated = true;
                             }
                         }
-                        if (!textboxFocus)
+                        if (!selectedTabActivated)
                         {
                             // Switching the tab would move focus. The control that had focus is
                             // kept and given focus again afterwards.
-                            Control now = this.ActiveControl;
+                            Control focused = this.ActiveControl;
                             this.tabControl3.SelectedTab = (TabPage)v.Parent;
-                            now.Focus();
+                            focused.Focus();
                         }
                     }
                 }
@@ -580,9 +580,9 @@ namespace Brarevo.SydazoIDE
             myCommandBarManager = new CommandBarManager();
 
             //
-            // myMainMenu
+            // mainMenu
             //
-            CommandBar myMainMenu = new CommandBar(CommandBarStyle.Menu);
+            CommandBar mainMenu = new CommandBar(CommandBarStyle.Menu);
             //
             // myToolBar
             //
@@ -631,7 +631,7 @@ namespace Brarevo.SydazoIDE
             //
             // mnuFile
             //
-            CommandBarMenu mnuFile = myMainMenu.Items.AddMenu("ファイル(&F)");
+            CommandBarMenu mnuFile = mainMenu.Items.AddMenu("ファイル(&F)");
             mnuFile.Items.Add(mnuNewToolBar);
             mnuFile.Items.Add(mnuOpenToolBar);
             this.myRecentMenu = mnuFile.Items.AddMenu("最近開いたファイル");
@@ -646,7 +646,7 @@ namespace Brarevo.SydazoIDE
             CommandBarButton mnuFind = new CommandBarButton(Images.Search, "検索(&F)", new EventHandler(this.menuFind_Click), Keys.Control | Keys.F);
             CommandBarButton mnuJump = new CommandBarButton(Images.Jump, "ジャンプ(&G)", new EventHandler(this.menuJump_Click), Keys.Control | Keys.G);
 
-            CommandBarMenu mnuEdit = myMainMenu.Items.AddMenu("編集(&E)");
+            CommandBarMenu mnuEdit = mainMenu.Items.AddMenu("編集(&E)");
             mnuEdit.Items.Add(mnuUndoToolBar);
             mnuEdit.Items.Add(mnuRedoToolBar);
             mnuEdit.Items.AddSeparator();
@@ -664,7 +664,7 @@ namespace Brarevo.SydazoIDE
             //
             this.myCompileButton = new CommandBarButton(Images.Compile, "コンパイル(&C)", new System.EventHandler(this.menuCompile_Click), (Keys.F4));
 
-            CommandBarMenu mnuBuild = myMainMenu.Items.AddMenu("ビルド(&B)");
+            CommandBarMenu mnuBuild = mainMenu.Items.AddMenu("ビルド(&B)");
             mnuBuild.Items.Add(myCompileButton);
             CommandBarMenu mnuWarningLevel = mnuBuild.Items.AddMenu("警告レベル");
             CommandBarCheckBox mnuWarningLevel0 = new CommandBarCheckBox("レベル0");
@@ -694,7 +694,7 @@ namespace Brarevo.SydazoIDE
             myStepOverButton = new CommandBarButton(Images.StepOver, "ステップオーバー(&O)", new System.EventHandler(this.menuStepOver_Click), (Keys.F10));
             mySlowButton = new CommandBarButton(Images.Slow, "スロー実行(&S)", new System.EventHandler(this.menuSlowMotion_Click), (Keys.F6));
 
-            CommandBarMenu mnuDebug = myMainMenu.Items.AddMenu("デバッグ(&D)");
+            CommandBarMenu mnuDebug = mainMenu.Items.AddMenu("デバッグ(&D)");
             mnuDebug.Items.Add(myExecButton);
             mnuDebug.Items.AddSeparator();
             mnuDebug.Items.Add(myDebugButton);
@@ -736,12 +736,12 @@ namespace Brarevo.SydazoIDE
             //
             // mnuHelp
             //
-            CommandBarMenu mnuHelp = myMainMenu.Items.AddMenu("ヘルプ(&H)");
+            CommandBarMenu mnuHelp = mainMenu.Items.AddMenu("ヘルプ(&H)");
             mnuHelp.Items.AddButton("双葉について(&A)", new EventHandler(this.menuAbout_Click));
             //
             // myCommandBarManager
             //
-            this.myCommandBarManager.CommandBars.Add(myMainMenu);
+            this.myCommandBarManager.CommandBars.Add(mainMenu);
             this.myCommandBarManager.CommandBars.Add(this.myToolBar);
             this.myCommandBarManager.Dock = DockStyle.Top;
             this.myCommandBarManager.SizeChanged += new System.EventHandler(this.commandBarManager_SizeChanged);
@@ -887,9 +887,9 @@ namespace Brarevo.SydazoIDE
         {
             // Slow-run step intervals in milliseconds for speed levels 1 to 6. Level 1 waits 1600
             // ms between steps and level 6 waits 1 ms.
-            int[] t = { 1600, 400, 200, 100, 10, 1 };
+            int[] intervals = { 1600, 400, 200, 100, 10, 1 };
             // Item 0 of the combo box is only the caption, so the level number is the index minus
-            // one. For example, index 5 ("レベル5") gives t[4], which is 10 ms.
+            // one. For example, index 5 ("レベル5") gives intervals[4], which is 10 ms.
             int id = ((ComboBox)sender).SelectedIndex - 1;
             // Picking the caption item is turned into picking level 1. Setting SelectedIndex here
             // raises this handler again, and that second call sets the interval.
@@ -899,7 +899,7 @@ namespace Brarevo.SydazoIDE
             }
             else
             {
-                this.timer1.Interval = t[id];
+                this.timer1.Interval = intervals[id];
             }
             // Focus goes back to the form so that keyboard shortcuts reach the command bar again.
             this.Focus();
@@ -1255,14 +1255,14 @@ namespace Brarevo.SydazoIDE
         {
             // The exe goes into a bin folder beside the source. For example, "C:\work\Hello.cs"
             // gives "C:\work\bin\Hello.exe".
-            string cd = Path.GetDirectoryName(cs);
+            string dir = Path.GetDirectoryName(cs);
             // A root folder such as "C:\" already ends in a separator, so one is added only when
             // it is missing.
-            if (cd[cd.Length - 1] != Path.DirectorySeparatorChar)
+            if (dir[dir.Length - 1] != Path.DirectorySeparatorChar)
             {
-                cd += Path.DirectorySeparatorChar;
+                dir += Path.DirectorySeparatorChar;
             }
-            return String.Concat(cd, MainForm.myBinDirName, Path.DirectorySeparatorChar, Path.GetFileNameWithoutExtension(cs), ".exe");
+            return String.Concat(dir, MainForm.myBinDirName, Path.DirectorySeparatorChar, Path.GetFileNameWithoutExtension(cs), ".exe");
         }
         /// <summary>
         /// CSファイル名からデバッグ情報ファイル名に変換する。
@@ -1273,12 +1273,12 @@ namespace Brarevo.SydazoIDE
         {
             // This builds the same path as the exe, but ending in .pdb. For example,
             // "C:\work\Hello.cs" gives "C:\work\bin\Hello.pdb".
-            string cd = Path.GetDirectoryName(cs);
-            if (cd[cd.Length - 1] != Path.DirectorySeparatorChar)
+            string dir = Path.GetDirectoryName(cs);
+            if (dir[dir.Length - 1] != Path.DirectorySeparatorChar)
             {
-                cd += Path.DirectorySeparatorChar;
+                dir += Path.DirectorySeparatorChar;
             }
-            return String.Concat(cd, MainForm.myBinDirName, Path.DirectorySeparatorChar, Path.GetFileNameWithoutExtension(cs), ".pdb");
+            return String.Concat(dir, MainForm.myBinDirName, Path.DirectorySeparatorChar, Path.GetFileNameWithoutExtension(cs), ".pdb");
         }
         /// <summary>
         /// コマンド「デバッグする」のためのイベント
@@ -1427,14 +1427,14 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void txtView_CaretPositionChanged(object sender, System.EventArgs e)
         {
-            TextView t = (TextView)sender;
-            int ln = t.GetCaretLine();
-            int ll = t.GetLineLength();
-            int lc = t.GetCaretColumn();
-            int co = t.GetCaretOffset();
+            TextView view = (TextView)sender;
+            int caretLine = view.GetCaretLine();
+            int lineCount = view.GetLineLength();
+            int caretColumn = view.GetCaretColumn();
+            int caretOffset = view.GetCaretOffset();
             // The caret line starts at 0 and is shown starting at 1. The total line count is shown
             // as it is.
-            this.statusBarPanel3.Text = (ln + 1) + "行 / " + ll + "行 / " + lc + "文字目 / " + co + "文字目";
+            this.statusBarPanel3.Text = (caretLine + 1) + "行 / " + lineCount + "行 / " + caretColumn + "文字目 / " + caretOffset + "文字目";
         }
 
         /// <summary>
@@ -1656,10 +1656,10 @@ namespace Brarevo.SydazoIDE
             txtView.BreakpointEnabled = new Bitmap(this.myBreakEnabledBitmap);
             txtView.BreakpointDisabled = new Bitmap(this.myBreakDisabledBitmap);
             //ハイライトの設定
-            HighlightDesign d = new HighlightDesign(txtView.ForeColor, txtView.BackColor, FontStyle.Regular);
-            HighlightDesign b = new HighlightDesign(Color.Blue, txtView.BackColor, FontStyle.Bold);
-            HighlightDesign g = new HighlightDesign(Color.Green, txtView.BackColor, FontStyle.Bold);
-            txtView.TextArea.HighlightManager = new Editor.CSharp(txtView.Document, d, b, g);
+            HighlightDesign normal = new HighlightDesign(txtView.ForeColor, txtView.BackColor, FontStyle.Regular);
+            HighlightDesign keyword = new HighlightDesign(Color.Blue, txtView.BackColor, FontStyle.Bold);
+            HighlightDesign comment = new HighlightDesign(Color.Green, txtView.BackColor, FontStyle.Bold);
+            txtView.TextArea.HighlightManager = new Editor.CSharp(txtView.Document, normal, keyword, comment);
             //ドラッグ&ドロップを許可
             txtView.AllowDrop = true;
             // Text views use the same drag handlers as the tab control, so dropping a file on the
@@ -2517,11 +2517,11 @@ namespace Brarevo.SydazoIDE
             {
                 foreach (CompilerError oErr in cr.CompilerResults.Errors)
                 {
-                    TaskType warning = oErr.IsWarning ? TaskType.Warning : TaskType.Error;
+                    TaskType type = oErr.IsWarning ? TaskType.Warning : TaskType.Error;
                     // The compiler reports lines and columns starting at 1, and the task list
                     // stores them starting at 0. For example, line 12, column 5 is stored as 11
                     // and 4.
-                    Task item = new Task(oErr.FileName, oErr.ErrorText, oErr.Line - 1, oErr.Column - 1, warning);
+                    Task item = new Task(oErr.FileName, oErr.ErrorText, oErr.Line - 1, oErr.Column - 1, type);
                     lst.Add(item);
                 }
             }
@@ -2529,8 +2529,8 @@ namespace Brarevo.SydazoIDE
             {
                 foreach (CompilerError oErr in cr.CompilerResults.Errors)
                 {
-                    TaskType warning = oErr.IsWarning ? TaskType.Warning : TaskType.Error;
-                    Task item = new Task(oErr.FileName, oErr.ErrorText, oErr.Line - 1, oErr.Column - 1, warning);
+                    TaskType type = oErr.IsWarning ? TaskType.Warning : TaskType.Error;
+                    Task item = new Task(oErr.FileName, oErr.ErrorText, oErr.Line - 1, oErr.Column - 1, type);
                     lst.Add(item);
                 }
             }
@@ -2834,7 +2834,7 @@ namespace Brarevo.SydazoIDE
         private Sydazo.Algorithms.BinaryTreeNodeBase myGetBinarySearchTreeFromValue(ObjectValue v, Type t)
         {
             //二分探索木の要素。変数名に myValue を含んでいるとき更新する。
-            int i = 0;
+            int value = 0;
             //二分探索木の右・左枝。myRight を含んでいるとき更新する。
             BinaryTreeNodeBase left = null;
             BinaryTreeNodeBase right = null;
@@ -2847,7 +2847,7 @@ namespace Brarevo.SydazoIDE
                 // end the same way is still read.
                 if (val.Name.EndsWith("myValue"))
                 {
-                    i = int.Parse(val.ToString());
+                    value = int.Parse(val.ToString());
                 }
                 else if (val.Name.EndsWith("myRight"))
                 {
@@ -2868,7 +2868,7 @@ namespace Brarevo.SydazoIDE
             }
             // The node is created through reflection with the value as its only constructor
             // argument, so type t needs a public constructor that takes an int.
-            ret = (BinaryTreeNodeBase)t.InvokeMember(t.FullName, BindingFlags.CreateInstance, null, null, new object[] { i });
+            ret = (BinaryTreeNodeBase)t.InvokeMember(t.FullName, BindingFlags.CreateInstance, null, null, new object[] { value });
             ret.Right = right;
             ret.Left = left;
             return ret;
@@ -2887,34 +2887,34 @@ namespace Brarevo.SydazoIDE
             // The hash function is never called while drawing. It is passed only because the
             // constructors require one.
             Sydazo.Algorithms.HashFunction hash = new Sydazo.Algorithms.HashFunction(myDummyHashFunction);
-            Sydazo.Algorithms.LinkedList[] myBuckets = null;
-            foreach (Value value1 in obj.AllFields)
+            Sydazo.Algorithms.LinkedList[] bucketLists = null;
+            foreach (Value field in obj.AllFields)
             {
-                if (value1.Name.EndsWith("myBuckets"))
+                if (field.Name.EndsWith("myBuckets"))
                 {
-                    ArrayValue buckets = (ArrayValue)value1;
-                    myBuckets = new Sydazo.Algorithms.LinkedList[buckets.Length];
-                    for (int i = 0; i < myBuckets.Length; i++)
+                    ArrayValue buckets = (ArrayValue)field;
+                    bucketLists = new Sydazo.Algorithms.LinkedList[buckets.Length];
+                    for (int i = 0; i < bucketLists.Length; i++)
                     {
                         // Empty buckets stay null in the rebuilt array.
                         if (!(buckets.Element[i] is NullValue))
                         {
-                            myBuckets[i] = this.myGetLinkedList((ObjectValue)buckets.Element[i]);
+                            bucketLists[i] = this.myGetLinkedList((ObjectValue)buckets.Element[i]);
                         }
                     }
                 }
-                else if (value1.Name.EndsWith("myLastAccessElement"))
+                else if (field.Name.EndsWith("myLastAccessElement"))
                 {
-                    if (!(value1 is NullValue))
+                    if (!(field is NullValue))
                     {
-                        lastAccessElement = this.myGetLinkedList((ObjectValue)value1);
+                        lastAccessElement = this.myGetLinkedList((ObjectValue)field);
                     }
                 }
-                else if (value1.Name.EndsWith("myLastAccessBucketIndex"))
+                else if (field.Name.EndsWith("myLastAccessBucketIndex"))
                 {
-                    if (!(value1 is NullValue))
+                    if (!(field is NullValue))
                     {
-                        lastAccessBucketIndex = Convert.ToInt32(value1.ToString());
+                        lastAccessBucketIndex = Convert.ToInt32(field.ToString());
                     }
                 }
             }
@@ -2922,7 +2922,7 @@ namespace Brarevo.SydazoIDE
             Type t = new Sydazo.Algorithms.OpenHashtable(hash, 1).GetType();
             // A static, non-public factory on the hashtable type receives the rebuilt buckets and
             // last-access state, so the drawing matches the debuggee's state.
-            return (Sydazo.Algorithms.OpenHashtable)t.InvokeMember("DontUseSydazoOnly_GetInstance", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, new object[] { hash, myBuckets, lastAccessElement, lastAccessBucketIndex });
+            return (Sydazo.Algorithms.OpenHashtable)t.InvokeMember("DontUseSydazoOnly_GetInstance", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, new object[] { hash, bucketLists, lastAccessElement, lastAccessBucketIndex });
         }
         /// <summary>
         /// <c>myClosedHashtable.Sydazo.Algorithms.ClosedHashtable</c>を再現する。
@@ -2935,52 +2935,52 @@ namespace Brarevo.SydazoIDE
             System.Collections.ArrayList cells = new System.Collections.ArrayList();
 
             //テーブルのセルであれば
-            foreach (Value v1 in obj.AllFields)
+            foreach (Value field in obj.AllFields)
             {
                 // Every element of the table array is cast to ObjectValue. This rebuild therefore
                 // expects each slot to hold a cell object.
-                if (v1.Name.EndsWith("myHashtable"))
+                if (field.Name.EndsWith("myHashtable"))
                 {
                     //テーブルセルを配列に変換
-                    ArrayValue tmp = (ArrayValue)v1;
+                    ArrayValue tableValue = (ArrayValue)field;
                     //各セル
-                    foreach (Value v2 in tmp.Element)
+                    foreach (Value element in tableValue.Element)
                     {
-                        ObjectValue p = (ObjectValue)v2;
+                        ObjectValue cellValue = (ObjectValue)element;
                         //セルを初期化
-                        Sydazo.Algorithms.ClosedHashtable.Cell c = new Sydazo.Algorithms.ClosedHashtable.Cell();
+                        Sydazo.Algorithms.ClosedHashtable.Cell cell = new Sydazo.Algorithms.ClosedHashtable.Cell();
                         //セルにデータを読み込む
-                        foreach (Value v3 in p.AllFields)
+                        foreach (Value cellField in cellValue.AllFields)
                         {
-                            if (v3.Name.EndsWith("CellState"))
+                            if (cellField.Name.EndsWith("CellState"))
                             {
-                                ObjectValue i = (ObjectValue)v3;
+                                ObjectValue stateValue = (ObjectValue)cellField;
                                 Sydazo.Algorithms.ClosedHashtable.CellState cs = Sydazo.Algorithms.ClosedHashtable.CellState.Empty;
-                                string s = v3.ToString();
+                                string s = cellField.ToString();
                                 // The cell state is parsed from the enum member name that the
                                 // debugger prints.
-                                c.CellState = (Sydazo.Algorithms.ClosedHashtable.CellState)Enum.Parse(cs.GetType(), s);
+                                cell.CellState = (Sydazo.Algorithms.ClosedHashtable.CellState)Enum.Parse(cs.GetType(), s);
                             }
-                            else if (v3.Name.EndsWith("Word"))
+                            else if (cellField.Name.EndsWith("Word"))
                             {
-                                c.Word = v3.ToString();
+                                cell.Word = cellField.ToString();
                             }
-                            else if (v3.Name.EndsWith("HashValue"))
+                            else if (cellField.Name.EndsWith("HashValue"))
                             {
-                                c.HashValue = Convert.ToInt32(v3.ToString());
+                                cell.HashValue = Convert.ToInt32(cellField.ToString());
                             }
                         }
-                        cells.Add(c);
+                        cells.Add(cell);
                     }
                 }
             }
             //キャスティング
-            Sydazo.Algorithms.ClosedHashtable.Cell[] myHashtable = new Sydazo.Algorithms.ClosedHashtable.Cell[cells.Count];
+            Sydazo.Algorithms.ClosedHashtable.Cell[] table = new Sydazo.Algorithms.ClosedHashtable.Cell[cells.Count];
             // The ArrayList is copied into a typed array because the factory takes a Cell[].
-            cells.CopyTo(myHashtable);
+            cells.CopyTo(table);
             //あとは再現
-            Type t1 = new Sydazo.Algorithms.ClosedHashtable(new Sydazo.Algorithms.HashFunction(myDummyHashFunction), 1).GetType();
-            return (Sydazo.Algorithms.ClosedHashtable)t1.InvokeMember("DontUseSydazoOnly_GetInstance", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, new object[] { new Sydazo.Algorithms.HashFunction(myDummyHashFunction), myHashtable });
+            Type t = new Sydazo.Algorithms.ClosedHashtable(new Sydazo.Algorithms.HashFunction(myDummyHashFunction), 1).GetType();
+            return (Sydazo.Algorithms.ClosedHashtable)t.InvokeMember("DontUseSydazoOnly_GetInstance", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, new object[] { new Sydazo.Algorithms.HashFunction(myDummyHashFunction), table });
         }
         /// <summary>
         /// 反射により作成するハッシュクラスのインスタンス作成には必須なハッシュ関数だが、
@@ -3000,7 +3000,7 @@ namespace Brarevo.SydazoIDE
         {
             //【現在の要素】
             //今は文字列くらいしか対応してない...
-            string obj = string.Empty;
+            string item = string.Empty;
             //【次のリスト】
             Sydazo.Algorithms.LinkedList list = null;
             //すべての変数を適宜調べる
@@ -3011,7 +3011,7 @@ namespace Brarevo.SydazoIDE
                 {
                     // The item is kept as its display text, so any element type is shown as a
                     // string.
-                    obj = val.ToString();
+                    item = val.ToString();
                 }
                 //変数名にmyNextを含んでいて、かつObject型だったとき更新
                 else if (val.Name.EndsWith("myNext"))
@@ -3025,7 +3025,7 @@ namespace Brarevo.SydazoIDE
                 }
             }
             //小クラス作成
-            Sydazo.Algorithms.LinkedList newList = new Sydazo.Algorithms.LinkedList(obj);
+            Sydazo.Algorithms.LinkedList newList = new Sydazo.Algorithms.LinkedList(item);
             //次の要素があれば
             if (list != null)
             {
@@ -3674,8 +3674,8 @@ namespace Brarevo.SydazoIDE
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string[] fileName = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-                foreach (string s in fileName)
+                string[] fileNames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+                foreach (string s in fileNames)
                 {
                     // The copy effect is shown if at least one dropped file is C#. The drop then
                     // opens only the C# files.
@@ -3693,8 +3693,8 @@ namespace Brarevo.SydazoIDE
         /// </summary>
         private void tabControl2_DragDrop(object sender, DragEventArgs e)
         {
-            string[] fileName = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-            foreach (string s in fileName)
+            string[] fileNames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+            foreach (string s in fileNames)
             {
                 if (this.myGetFileType(s) == FileType.CSharp)
                 {
