@@ -713,9 +713,9 @@ namespace Brarevo.SydazoIDE
             mySpeedComboBox.Items.Add("レベル4");
             mySpeedComboBox.Items.Add("レベル5");
             mySpeedComboBox.Items.Add("レベル6");
-            mySpeedComboBox.GotFocus += new System.EventHandler(this.comboBox_GotFocus);
-            mySpeedComboBox.LostFocus += new System.EventHandler(this.comboBox_LostFocus);
-            mySpeedComboBox.SelectedIndexChanged += new System.EventHandler(this.comboBox_SelectedIndexChanged);
+            mySpeedComboBox.GotFocus += new System.EventHandler(this.speedComboBox_GotFocus);
+            mySpeedComboBox.LostFocus += new System.EventHandler(this.speedComboBox_LostFocus);
+            mySpeedComboBox.SelectedIndexChanged += new System.EventHandler(this.speedComboBox_SelectedIndexChanged);
             // DropDownList stops the user from typing a value, so SelectedIndex always points at
             // one of the listed items.
             this.mySpeedComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -863,7 +863,7 @@ namespace Brarevo.SydazoIDE
         /// <summary>
         /// スロー実行の速度選択用のコンボボックスがフォーカスを得たときのイベント・ハンドラ。
         /// </summary>
-        private void comboBox_GotFocus(object sender, System.EventArgs e)
+        private void speedComboBox_GotFocus(object sender, System.EventArgs e)
         {
             //このコントロールにフォーカスがある間は、スロー再生は一時停止にさせる
             timerEnabledBeforeSpdComboBoxGotFocus = this.timer1.Enabled;
@@ -873,7 +873,7 @@ namespace Brarevo.SydazoIDE
         /// <summary>
         /// スロー実行の速度選択用のコンボボックスがフォーカスを失ったときのイベント・ハンドラ。
         /// </summary>
-        private void comboBox_LostFocus(object sender, System.EventArgs e)
+        private void speedComboBox_LostFocus(object sender, System.EventArgs e)
         {
             // The saved state is restored rather than always enabled, so a stopped slow run stays
             // stopped.
@@ -883,7 +883,7 @@ namespace Brarevo.SydazoIDE
         /// <summary>
         /// スロー実行のスピード変更ボックスのイベント・ハンドラ
         /// </summary>
-        private void comboBox_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void speedComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             // Slow-run step intervals in milliseconds for speed levels 1 to 6. Level 1 waits 1600
             // ms between steps and level 6 waits 1 ms.
@@ -2374,7 +2374,7 @@ namespace Brarevo.SydazoIDE
             this.myControlSetModeCommand(SydazoMode.Run);
             string tempFileName = Path.GetTempPath() + MainForm.myExecBat;
             this.myRunWithoutDebugProcess = new Process();
-            this.myRunWithoutDebugProcess.Exited += new EventHandler(this.myNoDebugProcess_Exited);
+            this.myRunWithoutDebugProcess.Exited += new EventHandler(this.myRunWithoutDebugProcess_Exited);
             // EnableRaisingEvents must be true, or Exited never fires and the form never leaves
             // run mode.
             this.myRunWithoutDebugProcess.EnableRaisingEvents = true;
@@ -2385,7 +2385,7 @@ namespace Brarevo.SydazoIDE
         /// <summary>
         /// デバッグなしで実行したプロセスが終了したときのイベント・ハンドラー。
         /// </summary>
-        private void myNoDebugProcess_Exited(object sender, EventArgs e)
+        private void myRunWithoutDebugProcess_Exited(object sender, EventArgs e)
         {
             // Exited can come after the stop command has already run. The null check stops a
             // second cleanup.
@@ -2639,14 +2639,14 @@ namespace Brarevo.SydazoIDE
         /// <summary>
         /// フォームが閉じられたとき
         /// </summary>
-        private void Form1_Closed(System.Object sender, System.EventArgs e)
+        private void MainForm_Closed(System.Object sender, System.EventArgs e)
         {
             this.myConfigSave();
         }
         /// <summary>
         /// フォーム初期化
         /// </summary>
-        private void Form1_Load(System.Object sender, System.EventArgs e)
+        private void MainForm_Load(System.Object sender, System.EventArgs e)
         {
             //デバッグ可能
             this.myDebuggee = new Debuggee();
@@ -3554,8 +3554,8 @@ namespace Brarevo.SydazoIDE
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "MainForm";
             this.Text = "双葉";
-            this.Load += new System.EventHandler(this.Form1_Load);
-            this.Closed += new System.EventHandler(this.Form1_Closed);
+            this.Load += new System.EventHandler(this.MainForm_Load);
+            this.Closed += new System.EventHandler(this.MainForm_Closed);
             this.panel1.ResumeLayout(false);
             this.panel4.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
