@@ -48,11 +48,11 @@ namespace Sydazo.Windows.Debugger
         {
             get
             {
-                uint uStr;
+                uint elementType;
                 // Only the first compressed value is decoded, so for an array or class signature
                 // this yields the outer element kind, never the element type.
-                SigUncompressData(Data,0,out uStr);
-                return (ElementType)uStr;
+                SigUncompressData(Data,0,out elementType);
+                return (ElementType)elementType;
             }
         }
         /// <summary>
@@ -108,12 +108,11 @@ namespace Sydazo.Windows.Debugger
         /// </summary>
         private int myMakeString(int idx)
         {
-            uint uStr;
+            uint elementType;
             // SigUncompressData returns the number of bytes it consumed, so idx moves to the next
             // element.
-            idx += SigUncompressData(Data,idx,out uStr);
-            ElementType str = (ElementType)uStr;
-            switch(str)
+            idx += SigUncompressData(Data,idx,out elementType);
+            switch((ElementType)elementType)
             {
                 case Sydazo.Windows.Debugger.ElementType.ELEMENT_TYPE_VOID:
                     this.myAddType("void");
@@ -166,14 +165,14 @@ namespace Sydazo.Windows.Debugger
                     break;
                 case Sydazo.Windows.Debugger.ElementType.ELEMENT_TYPE_VALUETYPE:
                 case Sydazo.Windows.Debugger.ElementType.ELEMENT_TYPE_CLASS:
-                    Token reToken;
+                    Token token;
                     // The token follows the element kind directly, and idx has to move past it
                     // before the name lookup.
-                    idx += SigUncompressToken(Data,idx,out reToken);
+                    idx += SigUncompressToken(Data,idx,out token);
                     // The name buffer holds 128 characters; the native call receives no length, so
                     // the name it writes must fit in that capacity.
                     StringBuilder sbToken = new StringBuilder(128);
-                    SigGetNameFromToken(this.myDebuggerModule,reToken,sbToken);
+                    SigGetNameFromToken(this.myDebuggerModule,token,sbToken);
                     // Class names go into myType like the primitive names, so array suffixes
                     // follow them ("Foo[]").
                     this.myAddType(sbToken.ToString());
@@ -208,18 +207,18 @@ namespace Sydazo.Windows.Debugger
                     if(ui_arrayRank>0)
                     {
                         idx += SigUncompressData(Data,idx,out ui_countOfSizes);
-                        uint uii;
-                        for(uii=0;uii<ui_countOfSizes;uii++)
+                        uint j;
+                        for(j=0;j<ui_countOfSizes;j++)
                         {
                             uint ui_size;
                             idx += SigUncompressData(Data,idx,out ui_size);
                         }
-                        uint ui_siZesOfLower_bounds;
-                        idx += SigUncompressData(Data,idx,out ui_siZesOfLower_bounds);	//3. countOfLowerBounds
-                        for(uii=0;uii<ui_siZesOfLower_bounds;uii++)
+                        uint ui_countOfLowerBounds;
+                        idx += SigUncompressData(Data,idx,out ui_countOfLowerBounds);
+                        for(j=0;j<ui_countOfLowerBounds;j++)
                         {
-                            int i32_upperSize;
-                            idx += SigUncompressSignedInt(Data,idx,out i32_upperSize);
+                            int i32_lowerBound;
+                            idx += SigUncompressSignedInt(Data,idx,out i32_lowerBound);
                         }
                     }
                     // Added last so that, because pieces are prepended, it lands before the commas
