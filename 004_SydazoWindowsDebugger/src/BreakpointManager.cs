@@ -25,9 +25,9 @@ namespace Sydazo.Windows.Debugger
             get
             {
                 // Returns a copy, so changes to the returned array do not affect the managed list.
-                Breakpoint[] namep=new Breakpoint[myBreakpoints.Count];
-                myBreakpoints.CopyTo(namep,0);
-                return namep;
+                Breakpoint[] breakpoints=new Breakpoint[myBreakpoints.Count];
+                myBreakpoints.CopyTo(breakpoints,0);
+                return breakpoints;
             }
         }
         /// <summary>
@@ -62,7 +62,7 @@ namespace Sydazo.Windows.Debugger
             foreach(Breakpoint bp in myBreakpoints)
             {
                 BreakpointRemove(new StringBuilder(bp.ID.ToString()));
-                bp.ID=0;
+                bp.ID=Breakpoint.InvalidID;
             }
             // The Changed event is raised directly, without OnChanged, so nothing is registered
             // against the process that has exited.
@@ -133,8 +133,7 @@ namespace Sydazo.Windows.Debugger
                             // number, and its return value becomes the ID. A return of zero or
                             // below leaves the breakpoint invalid, so it is retried on the next
                             // sync.
-                            StringBuilder sb=new StringBuilder(bp.FileName+":"+bp.Position.LineNumberFrom1);
-                            bp.ID=BreakpointSet(sb);
+                            bp.ID=BreakpointSet(new StringBuilder(bp.FileName+":"+bp.Position.LineNumberFrom1));
                         }
                     }
                     else
@@ -142,7 +141,7 @@ namespace Sydazo.Windows.Debugger
                         // Disabled entries are removed by ID and reset to 0 on every sync, even if
                         // they were never registered.
                         BreakpointRemove(new StringBuilder(bp.ID.ToString()));
-                        bp.ID=0;
+                        bp.ID=Breakpoint.InvalidID;
                     }
                 }
             }
