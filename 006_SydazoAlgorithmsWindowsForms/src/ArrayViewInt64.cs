@@ -23,7 +23,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			// PictureBoxのPaintイベントが発生した時に実行するイベントハンドラを追加します
 			myPictureBox.Paint += new PaintEventHandler(this.myPictureBox_Paint);
-			myPictureBox.SizeChanged += new EventHandler(this.pictureBox1_SizeChanged);
+			myPictureBox.SizeChanged += new EventHandler(this.myPictureBox_SizeChanged);
 		}
 
 		/// <summary> 
@@ -73,7 +73,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 		/// </summary>
 		/// <param name="sender">イベント送出者</param>
 		/// <param name="e">イベント引数</param>
-		private void pictureBox1_SizeChanged(object sender, System.EventArgs e) {
+		private void myPictureBox_SizeChanged(object sender, System.EventArgs e) {
 			mySizeCompare();
 		}
 

@@ -38,7 +38,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			InitializeComponent();
 
 			// PictureBoxのPaintイベントが発生した時に実行するイベントハンドラを追加します
-			myPictureBox.Paint += new PaintEventHandler(pictureBox1_Paint);
+			myPictureBox.Paint += new PaintEventHandler(myPictureBox_Paint);
 		}
 
 		/// <summary> 
@@ -75,7 +75,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 		/// </summary>
 		/// <param name="sender">イベント送出者</param>
 		/// <param name="e">イベント引数</param>
-		private void pictureBox1_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
+		private void myPictureBox_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
 			// 二分木クラスのオブジェクトを取得します
 			if ( mySource != null ) {
 

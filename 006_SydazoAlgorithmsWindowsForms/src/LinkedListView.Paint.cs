@@ -11,7 +11,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 		/// </summary>
 		/// <param name="sender">イベント送出者</param>
 		/// <param name="e">イベント引数</param>
-		private void pictureBox1_Paint(object sender, PaintEventArgs e) {
+		private void myPictureBox_Paint(object sender, PaintEventArgs e) {
 			if (myRoot == null) {
 				if (myBitmap != null) {
 					myBitmap.Dispose();

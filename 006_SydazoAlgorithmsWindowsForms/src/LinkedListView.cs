@@ -42,7 +42,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			InitializeComponent();
 
 			// PictureBoxのPaintイベントが発生した時に実行するイベントハンドラを追加します
-			myPictureBox.Paint += new PaintEventHandler(this.pictureBox1_Paint);
+			myPictureBox.Paint += new PaintEventHandler(this.myPictureBox_Paint);
 		}
 
 		/// <summary>

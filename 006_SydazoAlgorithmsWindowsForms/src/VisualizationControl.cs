@@ -34,7 +34,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			// PictureBoxのサイズが変更された時に、PictureBoxを更新するためのイベントハンドラを
 			// 追加します。
-			this.myPictureBox.SizeChanged += new EventHandler(this.pictureBox1_SizeChanged);
+			this.myPictureBox.SizeChanged += new EventHandler(this.myPictureBox_SizeChanged);
 			// PictureBoxのPaintイベントが発生した時に実行するイベントハンドラを追加します
 			myPictureBox.Paint += new PaintEventHandler(this.myPictureBox_Paint);
 		}
@@ -175,7 +175,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 		/// </summary>
 		/// <param name="sender">イベント送出者</param>
 		/// <param name="e">イベント引数</param>
-		private void pictureBox1_SizeChanged(object sender, System.EventArgs e) {
+		private void myPictureBox_SizeChanged(object sender, System.EventArgs e) {
 			myPictureBox.Refresh();
 		}
 
