@@ -165,7 +165,7 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			int width = 0;
 			int height = myPictureBox.Size.Height;
 
-			int x = 0;
+			int top = 0;
 			int leftMargin = 0;
 
 			if (myBitmapIsLargerThanControl) {
@@ -188,11 +188,10 @@ namespace Sydazo.Algorithms.Windows.Forms {
 				intensity = maxValue > 0 ? Math.Max(0f, (float)(val) / (float)maxValue) : 0f;
 				Color color = Color.FromArgb( (int)(intensity*255), 0, (int)(255f-intensity*255) );
 
-				// Despite the name, x is the vertical top of the bar. The rectangle extends past
-				// the bottom and is clipped by the bitmap.
-				x = (int)(height*(1-intensity));
+				// The rectangle extends past the bottom and is clipped by the bitmap.
+				top = (int)(height*(1-intensity));
 				
-				Rectangle rect = new Rectangle( new Point(leftMargin + i*width, x), new Size(width, height) );
+				Rectangle rect = new Rectangle( new Point(leftMargin + i*width, top), new Size(width, height) );
 				using (SolidBrush brush = new SolidBrush( color )) {
 					g.FillRectangle(brush, rect);
 				}
