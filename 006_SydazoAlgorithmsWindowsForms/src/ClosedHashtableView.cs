@@ -87,13 +87,13 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			// Each column is 100 pixels wide, after a 25-pixel row header and a 10-pixel margin.
 			// For example, a width of 435 gives (435 - 35) / 100 = 4 columns.
-			int columnCapasity = (((int)myBitmap.Width)-25-10)/100;
+			int columnCapacity = (((int)myBitmap.Width)-25-10)/100;
 			// Each row is 20 pixels high below a 20-pixel header. For example, a height of 190
 			// gives (190 - 30) / 20 + 1 = 9 rows.
 			int rowCount = (((int)myBitmap.Height)-20-10)/20+1;
 
 			// 配列の添字（列見出し）を描画
-			for (int i=0; i<columnCapasity; i++) {
+			for (int i=0; i<columnCapacity; i++) {
 				Point loc = new Point(
 					25+i*100 + 50 - (int)measuredRectF.Width / 2,
 					3
@@ -118,16 +118,16 @@ namespace Sydazo.Algorithms.Windows.Forms {
 			for (int i=0; i<rowCount; i++) {
 				// This stops once the row's first index passes the table length. Rows that do not
 				// fit in the height are simply not shown.
-				if (i*columnCapasity >= myTable.Cells.Length) {
+				if (i*columnCapacity >= myTable.Cells.Length) {
 					break;
 				}
-				String strValue = String.Format("{0:D3}", i*columnCapasity);
+				String strValue = String.Format("{0:D3}", i*columnCapacity);
 				Point loc = new Point(0, 20+i*20);
 				g.DrawString(strValue, rowFont, Brushes.Black, loc);
 
 				// この行の列を描画
-				for (int j=0; j<columnCapasity; j++) {
-					if (i*columnCapasity+j >= cArray.Length) {
+				for (int j=0; j<columnCapacity; j++) {
+					if (i*columnCapacity+j >= cArray.Length) {
 						break;
 					}
 
@@ -137,14 +137,14 @@ namespace Sydazo.Algorithms.Windows.Forms {
 					ary.Add(rect);
 
 					// Cells that are neither Deleted nor Occupied are drawn as empty boxes.
-					switch (cArray[i*columnCapasity+j].CellState) {
+					switch (cArray[i*columnCapacity+j].CellState) {
 						case ClosedHashtable.CellState.Deleted:
 							loc2.Offset(5, 5);
 							g.DrawString("削除済み", deletedFont, Brushes.Red, loc2);
 							break;
 						case ClosedHashtable.CellState.Occupied:
 							// An occupied cell shows its key and hash value separated by "/".
-							String strValue2 = cArray[i*columnCapasity+j].Word + "/" + cArray[i*columnCapasity+j].HashValue.ToString();
+							String strValue2 = cArray[i*columnCapacity+j].Word + "/" + cArray[i*columnCapacity+j].HashValue.ToString();
 							loc2.Offset(2, 2);
 							g.DrawString(strValue2, columnFont, Brushes.Black, loc2);
 							break;

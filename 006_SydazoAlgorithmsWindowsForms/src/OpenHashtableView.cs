@@ -117,9 +117,9 @@ namespace Sydazo.Algorithms.Windows.Forms
 					// 矢印の始点位置を特定
 					Point startArrowPoint = new Point(35 + 10 + 120 * w, 23 + 26 * j);
 					// 矢印の終点位置を特定
-					Point endArrawPoint = new Point(startArrowPoint.X + 10 + 10, startArrowPoint.Y);
+					Point endArrowPoint = new Point(startArrowPoint.X + 10 + 10, startArrowPoint.Y);
 					// 短径リンクリスト枠の左上位置を特定
-					Point outerRectLeftTop = new Point(endArrawPoint.X, endArrawPoint.Y - 10);
+					Point outerRectLeftTop = new Point(endArrowPoint.X, endArrowPoint.Y - 10);
 					// 短径リンクリスト枠のサイズを特定
 					Size outerRectSize = new Size(110, 20);
 					// 短径リンクリストの終点を特定
@@ -135,7 +135,7 @@ namespace Sydazo.Algorithms.Windows.Forms
 					if (list.Item == myTable.LastAccessElement.Item)
 					{
 						// 矢印の始点から終点にかけて太さがあり色が青い線を引く
-						g.DrawLine(boldBluePen, startArrowPoint, endArrawPoint);
+						g.DrawLine(boldBluePen, startArrowPoint, endArrowPoint);
 						// 終点から短径リンクリスト枠を太さがあり色が赤の線でを表示する
 						g.DrawRectangle(boldRedPen, new Rectangle(outerRectLeftTop, outerRectSize));
 						// 短径リスト枠内に太さがあり色が赤い線を引く
@@ -147,7 +147,7 @@ namespace Sydazo.Algorithms.Windows.Forms
 					else 
 					{
 						// 矢印の始点から終点にかけて太さがあり色が青い線を引く
-						g.DrawLine(boldBluePen, startArrowPoint, endArrawPoint);
+						g.DrawLine(boldBluePen, startArrowPoint, endArrowPoint);
 						// 終点から短径リンクリスト枠を太さがあり色が黒の線でを表示する
 						g.DrawRectangle(boldPen, new Rectangle(outerRectLeftTop, outerRectSize));
 						// 短径リスト枠内に細色が黒い線を引く
