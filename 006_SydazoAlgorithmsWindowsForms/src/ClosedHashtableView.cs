@@ -103,11 +103,11 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			
 			// 内部のハッシュテーブルを取得
-			Type myType = myTable.GetType();
+			Type type = myTable.GetType();
 			// The cells are read through reflection from the private field named "myHashtable", so
 			// renaming that field in ClosedHashtable breaks this view at run time.
 			ClosedHashtable.Cell[] cArray =
-				(ClosedHashtable.Cell[])myType.InvokeMember(
+				(ClosedHashtable.Cell[])type.InvokeMember(
 					"myHashtable",
 					BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField,
 					null,
