@@ -87,10 +87,10 @@ namespace Sydazo.Algorithms.Windows.Forms {
 
 			// Each column is 100 pixels wide, after a 25-pixel row header and a 10-pixel margin.
 			// For example, a width of 435 gives (435 - 35) / 100 = 4 columns.
-			int columnCapacity = (((int)myBitmap.Width)-25-10)/100;
+			int columnCapacity = (myBitmap.Width-25-10)/100;
 			// Each row is 20 pixels high below a 20-pixel header. For example, a height of 190
 			// gives (190 - 30) / 20 + 1 = 9 rows.
-			int rowCount = (((int)myBitmap.Height)-20-10)/20+1;
+			int rowCount = (myBitmap.Height-20-10)/20+1;
 
 			// 配列の添字（列見出し）を描画
 			for (int i=0; i<columnCapacity; i++) {

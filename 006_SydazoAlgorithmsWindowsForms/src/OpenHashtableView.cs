@@ -42,7 +42,7 @@ namespace Sydazo.Algorithms.Windows.Forms
 			Brush redBrush = Brushes.Red;
 			// Rows are 26 pixels tall below a 10 pixel top margin; for a 216 pixel high bitmap
 			// this gives (206 / 26) + 1 = 8 rows, then capped at the bucket count.
-			int verticalCount = (int)((myBitmap.Height - 10) / 26) + 1;
+			int verticalCount = (myBitmap.Height - 10) / 26 + 1;
 
 			// The bucket array is read by reflection from the private instance field myBuckets, so
 			// renaming or retyping that field in OpenHashtable breaks drawing at run time, not at
