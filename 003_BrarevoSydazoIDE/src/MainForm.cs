@@ -662,7 +662,7 @@ namespace Brarevo.SydazoIDE
             //
             // mnuBuild
             //
-            this.myCompileButton = new CommandBarButton(Images.Compile, "コンパイル(&C)", new System.EventHandler(this.menuCompile_Click), (Keys.F4));
+            this.myCompileButton = new CommandBarButton(Images.Compile, "コンパイル(&C)", new System.EventHandler(this.menuCompile_Click), Keys.F4);
 
             CommandBarMenu mnuBuild = mainMenu.Items.AddMenu("ビルド(&B)");
             mnuBuild.Items.Add(myCompileButton);
